@@ -156,9 +156,11 @@ public class AppRatingManager : MonoBehaviour
         {
         case AndroidDialogResult.RATED:
             ratedOrDismissed = true;
+            PlayerPrefs.SetInt("AppRatingManager_rated", 1);
             break;
         case AndroidDialogResult.DECLINED:
             ratedOrDismissed = true;
+            PlayerPrefs.SetInt("AppRatingManager_rated", 1);
             break;
         case AndroidDialogResult.REMIND:
             break;

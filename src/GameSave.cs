@@ -20,6 +20,9 @@ public class GameSave
         if (m_instance == null)
         {
             m_instance = new GameSave();
+            // The saved progress comes back once, before any screen reads or writes it.
+            m_instance.autoLoad();
+            m_instance.loadRankData();
         }
         return m_instance;
     }
@@ -396,9 +399,9 @@ public class GameSave
         m_wardata.MatherShipPosition = new Vector2(PlayerPrefs.GetInt("_warMatherShipPosX"), PlayerPrefs.GetInt("_warMatherShipPosY"));
         m_wardata.countWarAddEnemy = PlayerPrefs.GetInt("_warCountEnemies");
 
+        m_wardata.basesAndCitiesRuin.Clear();
         for (int i = 0; i < PlayerPrefs.GetInt("_warTotalBasesAndCitiesRuin"); i++)
         {
-            // This appends without clearing, so loading twice duplicates the ruin entries.
             m_wardata.basesAndCitiesRuin.Add(PlayerPrefs.GetString("_warBaseOrCityRuin" + i));
         }
 

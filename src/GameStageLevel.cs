@@ -65,12 +65,16 @@ public class GameStageLevel{
     }
 
     /// <summary>
-    /// Unlocks the mode after m_currentMode. Called on very hard (4), the index runs out of range
-    /// unless unlockMode has more than 5 entries. The message appears only for a first-time unlock
-    /// of normal, hard or very hard, and very hard also unlocks war mode.
+    /// Unlocks the mode after m_currentMode; on very hard (4) there is none, so nothing changes.
+    /// The message appears only for a first-time unlock of normal, hard or very hard, and very
+    /// hard also unlocks war mode.
     /// </summary>
     public void unlockNextMode()
     {        
+        if (m_currentMode + 1 >= m_modeUnlock.Length)
+        {
+            return;
+        }
         bool _before = m_modeUnlock[m_currentMode + 1];
         m_modeUnlock[m_currentMode + 1] = true;
 
@@ -95,6 +99,10 @@ public class GameStageLevel{
 
     public void disableAllTankOnWarMode()
     {
+        for (int i = 0; i < m_tankWarUnlock.Length; i++)
+        {
+            m_tankWarUnlock[i] = false;
+        }
     }    
 
     public bool[] getTankUnlock()

@@ -46,6 +46,15 @@ namespace UnityEngine
 			s_prefabs[path] = prefab;
 		}
 
+		/// <summary>A new prefab kept out of the scene: components added to it (and to children parented
+		/// under it) get no Awake until Instantiate copies them, fields included.</summary>
+		public static GameObject Prefab(string path)
+		{
+			GameObject prefab = new GameObject(Path.GetFileName(path));
+			RegisterPrefab(path, prefab);
+			return prefab;
+		}
+
 		/// <summary>A touch in screen pixels, seen by Input during the next frame only.</summary>
 		public static void Touch(float x, float y, TouchPhase phase)
 		{
@@ -189,11 +198,25 @@ namespace UnityEngine
 				mb.StartCoroutine((IEnumerator)result);
 		}
 
+		/// <summary>As Unity: once, and only when the object is in the scene and active (else on SetActive).</summary>
 		internal static void Awake(MonoBehaviour mb)
 		{
-			if (!s_behaviours.Contains(mb) && s_objects.Contains(mb.gameObject))
-				s_behaviours.Add(mb);
+			if (mb.m_awoken || !s_objects.Contains(mb.gameObject) || !mb.gameObject.activeInHierarchy)
+				return;
+			mb.m_awoken = true;
+			s_behaviours.Add(mb);
 			Call(mb, "Awake");
+		}
+
+		internal static void AwakeTree(GameObject go)
+		{
+			foreach (Component c in go.m_components.ToArray())
+			{
+				if (c is MonoBehaviour)
+					Awake((MonoBehaviour)c);
+			}
+			foreach (Transform child in go.transform.m_children.ToArray())
+				AwakeTree(child.gameObject);
 		}
 
 		internal static Type FindType(string name)

@@ -66,7 +66,7 @@ namespace UnityEngine
 			foreach (var pair in map)
 			{
 				Component c = pair.Value as Component;
-				if (c != null)
+				if (c != null && !(c is Transform))
 					Engine.CopyFields((Component)pair.Key, c, map);
 			}
 			copy.name = go.name + "(Clone)";
@@ -142,12 +142,14 @@ namespace UnityEngine
 		public bool active
 		{
 			get { return activeInHierarchy; }
-			set { m_activeSelf = value; }
+			set { SetActive(value); }
 		}
 
 		public void SetActive(bool value)
 		{
 			m_activeSelf = value;
+			if (value)
+				Engine.AwakeTree(this);
 		}
 
 		internal Component Attach(Component c)
@@ -320,6 +322,7 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
+		internal bool m_awoken;
 		internal bool m_started;
 		internal readonly List<IEnumerator> m_coroutines = new List<IEnumerator>();
 
@@ -380,7 +383,11 @@ namespace UnityEngine
 				m_parent.m_children.Remove(this);
 			m_parent = value;
 			if (value != null)
+			{
 				value.m_children.Add(this);
+				if (!Engine.s_objects.Contains(value.gameObject))
+					Engine.MakeAsset(gameObject);
+			}
 		}
 
 		public Transform root
