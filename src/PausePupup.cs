@@ -78,8 +78,8 @@ public class PausePupup : MonoBehaviour
 		if(Globals.GetInstance().GameMode == Globals.GAME_WAR_MODE && Application.loadedLevelName == "WarMode")
 		{
 			// The saved notice stays up for Constant.TIME_FOR_SHOW_TEXT_LOCK seconds of
-			// accumulated frame time, then hides and unlocks continue and main menu. The save
-			// button itself stays locked until the next touch.
+			// accumulated frame time, then hides and unlocks continue, main menu and save; the next
+			// touch re-arms the save.
 			if(m_showTextLock && m_timeTextLock < Constant.TIME_FOR_SHOW_TEXT_LOCK)
 			{
 				m_timeTextLock += Time.deltaTime;	
@@ -90,6 +90,7 @@ public class PausePupup : MonoBehaviour
 				m_textLock.transform.localScale = Vector3.zero;
 				m_continue.GetComponent<ButtonUI>().LockButton = false;
 				m_mainmenu.GetComponent<ButtonUI>().LockButton = false;
+				m_save.GetComponent<ButtonUI>().LockButton = false;
 			}
 		}
 		
@@ -218,10 +219,10 @@ public class PausePupup : MonoBehaviour
 					GameSound.StartSFX("Discharge");
 					
 				}
-				
-				// The press is consumed on every release, so a new click needs a fresh touch.
-				m_checkCollider = null;
 			}
+			
+			// The press is consumed on every release, so a new click needs a fresh touch.
+			m_checkCollider = null;
 		}
 	}
 	

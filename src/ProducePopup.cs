@@ -306,10 +306,6 @@ public class ProducePopup : MonoBehaviour {
 								
 								GameSound.StartSFX("ProduceUnit", false);
 							} else if (hit.collider == child.collider2D && Globals.GetInstance().GameMode == Globals.GAME_WAR_MODE && WarManager.manager().getDisableProduceUnit){
-								// The current text is saved before the refusal message overwrites
-								// it.
-								m_currentTextLine1 = m_produceText.transform.FindChild("_textinfo/line1").GetComponent<TextMesh>().text;
-								m_currentTextLine2 = m_produceText.transform.FindChild("_textinfo/line2").GetComponent<TextMesh>().text;
 								m_produceText.transform.FindChild("_textinfo/line1").GetComponent<TextMesh>().text = GameText.text().getText("CANT_PRODUCE_LINE1");
 								m_produceText.transform.FindChild("_textinfo/line2").GetComponent<TextMesh>().text = GameText.text().getText("CANT_PRODUCE_LINE2");
 							}
@@ -317,14 +313,10 @@ public class ProducePopup : MonoBehaviour {
 							// allowed building.
 							break;
 						} else if(hit.collider == child.collider2D && Globals.GetInstance().GetResources < m_costSelected){
-							m_currentTextLine1 = m_produceText.transform.FindChild("_textinfo/line1").GetComponent<TextMesh>().text;
-							m_currentTextLine2 = m_produceText.transform.FindChild("_textinfo/line2").GetComponent<TextMesh>().text;
 							m_produceText.transform.FindChild("_textinfo/line1").GetComponent<TextMesh>().text = GameText.text().getText("NEED_FUNDS_LINE1");
 							m_produceText.transform.FindChild("_textinfo/line2").GetComponent<TextMesh>().text = GameText.text().getText("NEED_FUNDS_LINE2");
 							break;
 						} else if(hit.collider == child.collider2D && GameObject.Find("BattleArea/Tanks").transform.childCount > Constant.MAX_ALL_TANKS) {
-							m_currentTextLine1 = m_produceText.transform.FindChild("_textinfo/line1").GetComponent<TextMesh>().text;
-							m_currentTextLine2 = m_produceText.transform.FindChild("_textinfo/line2").GetComponent<TextMesh>().text;
 							m_produceText.transform.FindChild("_textinfo/line1").GetComponent<TextMesh>().text = GameText.text().getText("MANY_VESSEL_LINE1");
 							m_produceText.transform.FindChild("_textinfo/line2").GetComponent<TextMesh>().text = GameText.text().getText("MANY_VESSEL_LINE2");
 							break;

@@ -205,7 +205,7 @@ public class SelectTank : MonoBehaviour {
 		_text.transform.Find("_cost").gameObject.GetComponent<TextNumberUI>().TextNumber = _tank.GetComponent<TankScript>().TankCost;
 		_text.transform.Find("_hp").gameObject.GetComponent<TextNumberUI>().TextNumber 	= _tank.GetComponent<TankScript>().TankHitPoint;
 		_text.transform.Find("_speed").gameObject.GetComponent<TextNumberUI>().TextNumber 	= _tank.GetComponent<TankScript>().TankMoveSpeed;
-		_text.transform.Find("_atk||pow").gameObject.GetComponent<TextNumberUI>().TextNumber= _tank.GetComponent<TankScript>().TankAtk;
+		_text.transform.Find("_atk||pow").gameObject.GetComponent<TextNumberUI>().TextNumber= (_tank.GetComponent<TankScript>().TankAtk != 0) ? _tank.GetComponent<TankScript>().TankAtk : _tank.GetComponent<TankScript>().TankPower;
 		_text.transform.Find("_range").gameObject.GetComponent<TextNumberUI>().TextNumber	= _tank.GetComponent<TankScript>().TankRange;
 		// The tank's Index picks both the name sprite here and the TANK_INFO text keys, so it must
 		// be a valid position in the resources array.

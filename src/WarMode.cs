@@ -181,7 +181,8 @@ public class WarMode : MonoBehaviour
             m_state = WarMode.State.ENEMY_TURN_START;
         }
 
-        Globals.GetInstance().onState = GameState.IDLE;
+        if (Globals.GetInstance().onState != GameState.GAME_LOSE)
+            Globals.GetInstance().onState = GameState.IDLE;
 
         m_TurnCountText.GetComponent<TextNumberUI>().TextNumber = WarManager.manager().getTurnNumber;
 

@@ -62,6 +62,7 @@ public class WarNewGame : MonoBehaviour {
 					if(hit.collider == m_loadButton.collider2D && !m_loadButton.GetComponent<ButtonUI>().LockButton)
 					{
 						// Data managment
+						WarManager.manager().reset();
 						GameSave.Manager().warManualLoad();
 						Globals.GetInstance().SortDataTankFromManualLoading();
 						// The saved mode is used as the war level and the saved resources are

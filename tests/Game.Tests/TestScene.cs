@@ -23,9 +23,16 @@ public static class TestScene
 	/// <summary>An empty scene holding only the input poller, fresh singletons, empty PlayerPrefs.</summary>
 	public static void Fresh()
 	{
-		Engine.Reset();
 		PlayerPrefs.FilePath = s_prefs;
 		PlayerPrefs.DeleteAll();
+		Relaunch();
+	}
+
+	/// <summary>As a restart of the game: the same, but PlayerPrefs kept.</summary>
+	public static void Relaunch()
+	{
+		PlayerPrefs.FilePath = s_prefs;
+		Engine.Reset();
 		foreach (Type t in typeof(Globals).Assembly.GetTypes())
 		{
 			if (t.Namespace != null || t.ContainsGenericParameters)
