@@ -305,6 +305,7 @@ public class MainScript : MonoBehaviour
 					m_pauseButton.GetComponent<ButtonUI>().disableButton();
 				}
 			}
+			m_touchOnPauseButton = false;
 		}
 
 		if (data.touched) 

@@ -311,6 +311,7 @@ public class WarMain2 : MonoBehaviour {
 					m_touchOnPauseButton = false;
 				}
 			}
+			m_touchOnPauseButton = false;
 		}
 
 		//터치 관련 모음(진형구성, 탱크 생성)
