@@ -212,9 +212,9 @@ public class AIScript : MonoBehaviour
                     break;
             }
 
-            // Death needs HitPoint to go below zero. The steps after Destroy still run because
+            // Death comes at zero HitPoint or below. The steps after Destroy still run because
             // Unity only removes the object at the end of the frame.
-            if (HitPoint < 0)
+            if (HitPoint <= 0)
             {
                 EffectUI.create("efx_destroy", this.gameObject.transform.position);
 
@@ -1017,6 +1017,8 @@ public class AIScript : MonoBehaviour
             else
             {
                 m_tankDistance = 0;
+                if (state == AIState.ATTACK_TANK)
+                    state = AIState.IDLE;
             }
         }
     }

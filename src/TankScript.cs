@@ -1199,15 +1199,15 @@ public class TankScript : MonoBehaviour {
 			distanceEnemyToThisUnit = Mathf.Sqrt(Mathf.Pow(transform.localPosition.x - enemyList.localPosition.x,2) + Mathf.Pow(transform.localPosition.y - enemyList.localPosition.y,2));
 			hitPoint = enemyList.GetComponent<AIScript>().HitPoint;
 			if(distanceEnemyToThisUnit < _range){		// find enemy in range this unit.
-				// An enemy with 0 HP resets the first-pick slot. A later enemy is chosen only if
-				// its HP is no higher and it is also closer, so HP and distance must both improve.
+				// An enemy with 0 HP resets the first-pick slot. A later enemy is chosen if its HP
+				// is lower, or equal and it is closer.
 				if(enemyHitPoint == 0){
 					enemyHitPoint = hitPoint;
 					m_enemy = enemyList;
 					_distance = distanceEnemyToThisUnit;
 				}else{
 					if(hitPoint <= enemyHitPoint){
-						if(distanceEnemyToThisUnit < _distance){
+						if(hitPoint < enemyHitPoint || distanceEnemyToThisUnit < _distance){
 							_distance = distanceEnemyToThisUnit;
 							enemyHitPoint = hitPoint;
 							m_enemy = enemyList;
