@@ -135,6 +135,7 @@ public class Result : MonoBehaviour {
 				// A rank entry is written only when the whole mode is cleared; ordinary arcade
 				// stages record nothing here.
 				GameSave.Manager().addRankData(Globals.GetInstance().Level, m_totalScore, true);
+				GameObject.Find("Rank").GetComponent<HighScoreObject>().UpdateText();
 			}
 		}
 		else
