@@ -52,6 +52,7 @@ public class TextNumberUI : MonoBehaviour
             m_gameText[i].AddComponent("SpriteRenderer");
             m_gameText[i].GetComponent<SpriteRenderer>().sortingLayerName = Layer;
             m_gameText[i].GetComponent<SpriteRenderer>().sprite = m_textSprite[currentDigit];
+            m_gameText[i].GetComponent<SpriteRenderer>().enabled = !(StaticText && TextNumber.ToString().Length <= i);
         }
         m_textCompare = TextNumber;
 	}
@@ -74,8 +75,7 @@ public class TextNumberUI : MonoBehaviour
                 {
                     currentDigit = 0;
                 }
-                // With StaticText, unused leading slots are hidden instead of showing zeros, and
-                // this happens only on a redraw.
+                // With StaticText, unused leading slots are hidden instead of showing zeros.
                 if (StaticText && TextNumber.ToString().Length <= i)
                 {
                     m_gameText[i].GetComponent<SpriteRenderer>().enabled = false;
