@@ -35,7 +35,6 @@ namespace UnityEngine
 			s_pendingLevel = null;
 			Application.loadedLevelName = "";
 			Time.time = 0f;
-			Time.frameCount = 0;
 			Random.s_random = new System.Random(0);
 		}
 
@@ -109,7 +108,6 @@ namespace UnityEngine
 					}
 				}
 				Time.time += Time.deltaTime;
-				Time.frameCount++;
 				Input.s_touches = new Touch[0];
 				Input.s_keys = new string[0];
 				ApplyDestroy();

@@ -58,9 +58,7 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original)
 		{
-			GameObject go = original as GameObject;
-			if (go == null)
-				throw new ArgumentException("Instantiate takes a GameObject here");
+			GameObject go = (GameObject)original;
 			var map = new Dictionary<Object, Object>();
 			GameObject copy = go.CloneTree(map);
 			foreach (var pair in map)
@@ -76,14 +74,6 @@ namespace UnityEngine
 				if (mb != null)
 					Engine.Awake(mb);
 			}
-			return copy;
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			GameObject copy = (GameObject)Instantiate(original);
-			copy.transform.position = position;
-			copy.transform.rotation = rotation;
 			return copy;
 		}
 
@@ -125,13 +115,6 @@ namespace UnityEngine
 		public GameObject gameObject
 		{
 			get { return this; }
-		}
-
-		public string tag { get; set; } = "Untagged";
-
-		public bool activeSelf
-		{
-			get { return m_activeSelf; }
 		}
 
 		public bool activeInHierarchy
@@ -193,11 +176,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component GetComponent(string type)
-		{
-			return GetComponent(Engine.FindType(type));
-		}
-
 		public T[] GetComponents<T>() where T : Component
 		{
 			return m_components.FindAll(c => !c.m_destroyed && c is T).ConvertAll(c => (T)c).ToArray();
@@ -243,7 +221,6 @@ namespace UnityEngine
 		internal GameObject CloneTree(Dictionary<Object, Object> map)
 		{
 			GameObject copy = new GameObject(name);
-			copy.tag = tag;
 			copy.m_activeSelf = m_activeSelf;
 			map[this] = copy;
 			map[transform] = copy.transform;
@@ -281,12 +258,6 @@ namespace UnityEngine
 		{
 			get { return m_gameObject.name; }
 			set { m_gameObject.name = value; }
-		}
-
-		public string tag
-		{
-			get { return m_gameObject.tag; }
-			set { m_gameObject.tag = value; }
 		}
 
 		public T GetComponent<T>() where T : Component
@@ -333,10 +304,6 @@ namespace UnityEngine
 			return new Coroutine();
 		}
 
-		public static void print(object message)
-		{
-			Debug.Log(message);
-		}
 	}
 
 	public sealed class Coroutine

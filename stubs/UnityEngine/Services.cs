@@ -28,7 +28,6 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 		public string sortingLayerName = "Default";
-		public int sortingOrder;
 	}
 
 	public class SpriteRenderer : Renderer
@@ -49,7 +48,6 @@ namespace UnityEngine
 
 	public class Animator : Behaviour
 	{
-		public float speed = 1f;
 		public string playing;
 
 		public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
@@ -76,12 +74,11 @@ namespace UnityEngine
 
 	public class Collider2D : Behaviour
 	{
-		public bool isTrigger;
 	}
 
 	public class BoxCollider2D : Collider2D
 	{
-		public Vector2 size = Vector2.one;
+		public Vector2 size = new Vector2(1, 1);
 	}
 
 	public struct RaycastHit2D
@@ -178,7 +175,6 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float time;
-		public static int frameCount;
 		public static float deltaTime { get { return 1f / 60f; } }
 	}
 
@@ -214,7 +210,7 @@ namespace UnityEngine
 		Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English,
 		Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian,
 		Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian,
-		Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, Hungarian2, Unknown,
+		Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, Unknown,
 	}
 
 	public static class Application
