@@ -95,7 +95,7 @@ public class MenuTests : GameTest
 		ButtonUI buy = Button("Buy", iap: true);
 		TestScene.Tap(buy.gameObject);
 		TestScene.Tap(buy.gameObject);
-		Assert.Equal(1, log.FindAll(l => l == "Purchase game").Count);
+		Assert.Single(log.FindAll(l => l == "Purchase game"));
 		Assert.Contains(log, l => l.Contains("unpaid"));
 		Engine.Step(60 * 3);
 		TestScene.Tap(buy.gameObject);
