@@ -5,9 +5,6 @@ namespace UnityEngine
 {
 	public class AudioClip : Object
 	{
-		public AudioClip()
-		{
-		}
 	}
 
 	public class AudioSource : Behaviour
