@@ -1,6 +1,6 @@
 /*
  * Decides when to show the Android rate popup, using a session count, a last-request date and a
- * rated-or-dismissed flag. Start loads the count and the date from PlayerPrefs and saves the count
+ * rated-or-dismissed flag. Awake loads the count and the date from PlayerPrefs and saves the count
  * again, plus one, on every launch. RateApp checks the flag against minimumSessions and the
  * elapsed days against daysBetweenRequests. If both checks pass, it saves today's date, opens the
  * popup and subscribes OnRatePopupClose. That callback updates the flag from the player's choice
@@ -39,7 +39,7 @@ public class AppRatingManager : MonoBehaviour
     private DateTime lastRequestDate;
 
     /// <summary>
-    /// Set true when the rated key is present at Start, or when the player rates or declines. While
+    /// Set true when the rated key is present at Awake, or when the player rates or declines. While
     /// it is true, RateApp also requires minimumSessions.
     /// </summary>
     private bool ratedOrDismissed;
@@ -63,9 +63,6 @@ public class AppRatingManager : MonoBehaviour
             {
                 // Creates the object to hold the instance
                 GameObject singletonObject = new GameObject("_AppRatingManager");
-                // Unity calls Start on this new component later, before its first frame update. So
-                // right after this getter creates the instance, sessions and lastRequestDate still
-                // hold their defaults.
                 instance = singletonObject.AddComponent<AppRatingManager>();
             }
 
@@ -76,7 +73,7 @@ public class AppRatingManager : MonoBehaviour
 
     #region Unity's Methods
     // Use this for initialization
-    private void Start()
+    private void Awake()
     {
         // If another instance is already active, skip initialisation since there can only be one.
         if(instance != null && instance != this)
@@ -141,7 +138,7 @@ public class AppRatingManager : MonoBehaviour
         // daysBetweenRequests.
         lastRequestDate = DateTime.Now;
 
-        // Only year, month and day are saved, so Start rebuilds the date as midnight of that day.
+        // Only year, month and day are saved, so Awake rebuilds the date as midnight of that day.
         PlayerPrefs.SetInt("AppRatingManager_Year", lastRequestDate.Year);
         PlayerPrefs.SetInt("AppRatingManager_Month", lastRequestDate.Month);
         PlayerPrefs.SetInt("AppRatingManager_Day", lastRequestDate.Day);

@@ -93,8 +93,8 @@ public class MainMenu : MonoBehaviour
             GameObject.Find("Menu/button/btn_Option").GetComponent<ButtonUI>().LockButton = false;
         }
 
-        // Battle mode opens on release over its button, only while no notice is showing.
-        if (l_data.ended && !m_showTextLock && hit.collider == m_btnWarmode.collider2D && m_lockWarmode)
+        // Battle mode opens on a press and release over its button, only while no notice is showing.
+        if (l_data.ended && !m_showTextLock && m_colliderHit == m_btnWarmode.collider2D && hit.collider == m_btnWarmode.collider2D && m_lockWarmode)
         {
             // Load Stage Scene
             Application.LoadLevel("WarNew");

@@ -362,6 +362,8 @@ public class WarMode : MonoBehaviour
                 }
                 else if (m_state == WarMode.State.SHOW_POPUP_COMFIRM_REPAIR)
                 {
+                    m_Confirm.transform.localScale = Vector3.one;
+
                     if (hit.collider == m_btnYes.collider2D)
                     {
                          GameSound.StartSFX("Active");

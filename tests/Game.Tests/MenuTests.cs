@@ -71,6 +71,18 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
+	public void MainMenu_ReleaseOnBattleDuringUnlockNoticeIsNotActedOnAfterIt()
+	{
+		GameStageLevel.GetInstance().getGameStageLevelUnlock()[GameStageLevel.VERYHARD] = true;
+		Globals.GetInstance().UnlockWarMode = true;
+		ButtonUI[] b = Menu();
+		TestScene.Tap(b[1].gameObject);
+		Engine.Step(60 * 4 + 2);
+		Assert.Equal("", Application.loadedLevelName);
+		Assert.Equal(Vector3.zero, GameObject.Find("Text_lock").transform.localScale);
+	}
+
+	[Fact]
 	public void Job02_ButtonUI_PressReleaseLoadsScene_IapUnpaidIgnoresTapsFor3s()
 	{
 		Dictionary<string, Sprite> sprites = new Dictionary<string, Sprite>();
@@ -301,6 +313,19 @@ public class MenuTests : GameTest
 		popup = (AndroidRateUsPopUp)typeof(AppRatingManager).GetField("androidRateUsPopUp", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(manager);
 		popup.Answer(AndroidDialogResult.DECLINED);
 		Assert.True(PlayerPrefs.HasKey("AppRatingManager_rated"));
+	}
+
+	[Fact]
+	public void AppRatingManager_FirstRequestOfALaunchKeepsTheSavedDate()
+	{
+		PlayerPrefs.SetInt("AppRatingManager_Year", DateTime.Now.Year);
+		PlayerPrefs.SetInt("AppRatingManager_Month", DateTime.Now.Month);
+		PlayerPrefs.SetInt("AppRatingManager_Day", DateTime.Now.Day);
+		List<string> log = new List<string>();
+		Application.RegisterLogCallback((message, trace, type) => log.Add(message));
+		AppRatingManager.Instance.RateApp();
+		Application.RegisterLogCallback(null);
+		Assert.Empty(log);
 	}
 
 	[Fact]

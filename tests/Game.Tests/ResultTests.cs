@@ -399,4 +399,25 @@ public class ResultTests : GameTest
 		Assert.Equal(Vector3.zero, GameObject.Find("Arrow/Left").transform.localScale);
 		Assert.Equal(Vector3.one, GameObject.Find("arcade_title").transform.localScale);
 	}
+
+	[Fact]
+	public void HighScore_EveryTableRankedComesBackOnItsPageAfterRelaunch()
+	{
+		for (int t = 0; t < 7; t++)
+		{
+			GameSave.Manager().addRankData(t, 100 + t, t % 2 == 0);
+			GameSave.Manager().addRankData(t, 50 + t, t % 2 == 1);
+		}
+		TestScene.Relaunch();
+		HighScore board = Leaderboard();
+		Engine.Step(2);
+		for (int t = 0; t < 7; t++)
+		{
+			Transform page = board.transform.GetChild(t);
+			Assert.Equal((100 + t) + "/" + (50 + t), page.Find("text_score").GetChild(1).GetComponent<TextMesh>().text + "/" + page.Find("text_score").GetChild(2).GetComponent<TextMesh>().text);
+			Assert.NotEqual("_", page.Find("text_date").GetChild(3).GetComponent<TextMesh>().text);
+			Assert.Equal(t % 2 == 0 ? Vector3.one : Vector3.zero, page.Find("text_date").GetChild(2).localScale);
+			Assert.Equal(t % 2 == 1 ? Vector3.one : Vector3.zero, page.Find("text_date").GetChild(4).localScale);
+		}
+	}
 }

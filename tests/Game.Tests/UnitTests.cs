@@ -288,6 +288,20 @@ public class UnitTests : GameTest
 		Assert.Equal(new[] { "Enemy_A1", "Enemy_B6", "" }, WarManager.manager().getDestroyEnemies());
 	}
 
+	[Fact]
+	public void AIScript_Type2BreaksABlockInTheWayOfTheTankItChases()
+	{
+		MapScript map = Battle();
+		// Over the wall at row 21, column 14, chasing a tank below it.
+		Tank("uTank0", -0.24f, 0.64f);
+		AIScript enemy = Enemy("Enemy_A1", 2, -0.24f, 1.12f);
+		Engine.Step(2);
+		enemy.SendMessage("OnTriggerEnter2D", map.getBLockAt(686).GetComponent<Collider2D>());
+		Engine.Step(5);
+		Assert.Equal(-2f, map.BlockHPList[686]);
+		Assert.Equal("0", map.mapValue.blockValueList[686]);
+	}
+
 	// ---- TankScript ----
 
 	[Fact]

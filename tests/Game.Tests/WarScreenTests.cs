@@ -116,9 +116,8 @@ public class WarScreenTests : GameTest
 			saved.DecreaseBaseAndCityHP("1x7");
 		saved.DecreaseBaseAndCityHP("4x7");
 		GameSave.Manager().warManualSave();
-		Campaign(WarMap.WAR_NORMAL);
-		Globals.GetInstance().clearScore();
-		Globals.GetInstance().GameMode = Globals.GAME_ARCADE_MODE;
+		string[] slots = (string[])saved.getIndexEnemyList.Clone();
+		TestScene.Relaunch();
 
 		GameObject load = LoadScreen();
 		Assert.Equal(Globals.GAME_WAR_MODE, Globals.GetInstance().GameMode);
@@ -133,7 +132,7 @@ public class WarScreenTests : GameTest
 		Assert.Equal(7, WarManager.manager().getTurnNumber);
 		Assert.True(WarManager.manager().isPlayerTurnState);
 		Assert.Equal(new Vector2(2, 4), map.matherShipPosition);
-		Assert.Equal(saved.getIndexEnemyList, map.getIndexEnemyList);
+		Assert.Equal(slots, map.getIndexEnemyList);
 		Assert.Equal(WarMap.IS_EMPTY, map.getMapList()[1, 7]);
 		Assert.Equal(new[] { "city_1x7" }, map.BasesAndCitiesRuin());
 		Assert.Equal(4, map.getBaseAndCityHP("4x7"));
@@ -300,6 +299,26 @@ public class WarScreenTests : GameTest
 		Assert.Equal(8, tank.TankHitPoint);
 		Assert.Equal(Vector3.zero, Confirm().transform.localScale);
 		Assert.StartsWith("te_", GameObject.Find("animation").GetComponent<Animator>().playing);
+	}
+
+	[Fact]
+	public void WarMode_PauseDuringRepairOffer_OfferBackAfterContinue()
+	{
+		WarMap map = Campaign(WarMap.WAR_NORMAL);
+		map.matherShipPosition = new Vector2(2, 6);
+		GameTankData tank = Tank(3);
+		Globals.GetInstance().GetDataTanks().Add(tank);
+		MapScreen();
+		EndBanner();
+		TestScene.Tap(GameObject.Find("PauseButton"));
+		Assert.Equal(Vector3.zero, Confirm().transform.localScale);
+		Globals.GetInstance().onState = GameState.GAME_UNPAUSE;
+		Engine.Step();
+
+		Tap(Cell(5, 5));
+		Assert.Equal(Vector3.one, Confirm().transform.localScale);
+		TestScene.Tap(Confirm("btn_yes"));
+		Assert.Equal(8, tank.TankHitPoint);
 	}
 
 	[Theory]
