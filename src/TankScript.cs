@@ -497,7 +497,7 @@ public class TankScript : MonoBehaviour {
 				Globals.GetInstance ().GetCurrentTanks().Remove(gameObject);
 				Destroy(gameObject);
 				GameSound.StartSFX("DestoryUnit",false);
-				m_battleArea.transform.GetComponent<MainScript>().updateTimeHidenIcon();
+				m_battleArea.SendMessage("updateTimeHidenIcon");
 				m_destroyIcon.transform.localScale = Vector3.one;
 				m_destroyIcon.transform.FindChild("ui_tank").GetComponent<SpriteRenderer>().sprite = transform.GetComponent<SpriteRenderer>().sprite;
 			}else if(TankHitPoint <= 20){		// condition if tank hp decrease using function GetBack.

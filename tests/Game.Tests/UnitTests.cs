@@ -8,12 +8,12 @@ public class UnitTests : GameTest
 {
 	// The battle scene the units look up: the area with its screen corners, groups, selection
 	// panel, the block map (map_w_03) and the bullet prefabs.
-	static MapScript Battle()
+	static MapScript Battle(System.Type controller = null)
 	{
 		TestScene.Make("BattleArea/_screenTopLeft").transform.position = new Vector3(-2.56f, 3.2f, 0f);
 		TestScene.Make("BattleArea/_screenDownRight").transform.position = new Vector3(2.56f, -3.2f, 0f);
-		GameObject area = TestScene.Make("BattleArea", typeof(BackgroundUI), typeof(MainScript), typeof(Collider2D));
-		area.GetComponent<MainScript>().enabled = false;
+		GameObject area = TestScene.Make("BattleArea", typeof(BackgroundUI), controller ?? typeof(MainScript), typeof(Collider2D));
+		((Behaviour)area.GetComponent(controller ?? typeof(MainScript))).enabled = false;
 		foreach (string group in new[] { "Tanks", "Enemies", "Effects", "ResourceItems", "MapDestroy", "TargetUI" })
 			TestScene.Make("BattleArea/" + group);
 		TestScene.Make("BattleArea/Destroy_icon/ui_tank", typeof(SpriteRenderer));
@@ -356,10 +356,12 @@ public class UnitTests : GameTest
 		Assert.Equal(65, hurt.TankHitPoint);
 	}
 
-	[Fact]
-	public void TankScript_DeathDropsItemsAndShowsItsIcon()
+	[Theory]
+	[InlineData(typeof(MainScript))]
+	[InlineData(typeof(WarMain2))]
+	public void TankScript_DeathDropsItemsAndShowsItsIcon(System.Type controller)
 	{
-		Battle();
+		Battle(controller);
 		TankScript tank = Tank("uTank0", 0f, -1f);
 		Engine.Step();
 		tank.TankHitPoint = 0;
@@ -384,6 +386,44 @@ public class UnitTests : GameTest
 		tank.SendMessage("OnTriggerEnter2D", new GameObject("AIBullet(Clone)").AddComponent<Collider2D>());
 		Engine.Step(30);
 		Assert.True(tank.transform.position.y < -1.2f);
+	}
+
+	[Fact]
+	public void TankScript_ChasesAnEnemyJustOutOfReachThenFires()
+	{
+		Battle();
+		TankScript tank = Tank("uTank0", 0f, -1f);
+		Enemy("Enemy_A1", 1, 0f, -0.2f).MoveSpeed = 0f;
+		Engine.Step(30);
+		Assert.DoesNotContain(Shots(), s => s.currentUnit == tank.transform);
+		Engine.Step(30);
+		// It stops 0.1 inside its reach of 0.4 and fires.
+		Assert.InRange(tank.transform.position.y, -0.52f, -0.48f);
+		Assert.Contains(Shots(), s => s.currentUnit == tank.transform);
+	}
+
+	[Fact]
+	public void TankScript_DraggedIntoAWallSlidesAlongItToTheGap()
+	{
+		MapScript map = Battle();
+		Enemy("Enemy_A1", 1, 0f, 3f).MoveSpeed = 0f;
+		// Below the wall of rows 28-29, columns 3-13; the gap is at columns 14-17.
+		TankScript tank = Tank("uTank0", -0.9f, -0.55f);
+		Engine.Step();
+		GameObject grip = tank.transform.Find("touch_redius").gameObject;
+		TestScene.Tap(grip);
+		TestScene.Touch(grip.transform.position, TouchPhase.Began);
+		Engine.Step();
+		TestScene.Touch(new Vector3(1f, 0.2f, 0f), TouchPhase.Moved);
+		Engine.Step();
+		TestScene.Touch(new Vector3(1f, 0.2f, 0f), TouchPhase.Ended);
+		Engine.Step();
+		tank.SendMessage("OnTriggerEnter2D", map.getBLockAt(29 * 32 + 10).GetComponent<Collider2D>());
+		Engine.Step(40);
+		Assert.InRange(tank.transform.position.y, -0.56f, -0.54f);
+		Assert.InRange(tank.transform.position.x, -0.6f, -0.4f);
+		Engine.Step(200);
+		Assert.InRange(Vector3.Distance(tank.transform.position, new Vector3(1f, 0.5f, -0.2f)), 0f, 0.03f);
 	}
 
 	// ---- BulletScript ----
