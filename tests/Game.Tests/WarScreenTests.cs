@@ -115,6 +115,9 @@ public class WarScreenTests : GameTest
 		for (int i = 0; i < WarMap.BASE_AND_CITY_HP; i++)
 			saved.DecreaseBaseAndCityHP("1x7");
 		saved.DecreaseBaseAndCityHP("4x7");
+		GameStageLevel.GetInstance().getTankUnlock()[7] = true;
+		WarManager.manager().EnemyIndex = 2;
+		WarManager.manager().addWarAIDestroy("Enemy_5");
 		GameSave.Manager().warManualSave();
 		string[] slots = (string[])saved.getIndexEnemyList.Clone();
 		TestScene.Relaunch();
@@ -137,6 +140,8 @@ public class WarScreenTests : GameTest
 		Assert.Equal(new[] { "city_1x7" }, map.BasesAndCitiesRuin());
 		Assert.Equal(4, map.getBaseAndCityHP("4x7"));
 		Assert.Equal(3, Assert.Single(Globals.GetInstance().GetDataTanks()).TankHitPoint);
+		Assert.True(GameStageLevel.GetInstance().getTankUnlock()[7]);
+		Assert.Equal("{Path}aiwh2{Destroy}Enemy_5,", WarManager.manager().getWarHardDestroyList()[2]);
 		Assert.Equal(GameState.GAME_START, Globals.GetInstance().onState);
 	}
 
