@@ -100,6 +100,12 @@ public class MainMenu : MonoBehaviour
             Application.LoadLevel("WarNew");
         }
 
+        // Each release ends the press, so the next one must begin on the button again.
+        if (l_data.ended)
+        {
+            m_colliderHit = null;
+        }
+
         if (l_data.touched && !m_showTextLock)
         {
             if (hit.collider)

@@ -261,7 +261,7 @@ public class Result : MonoBehaviour {
 				// are checked only when the popup is open or the press began elsewhere.
 				if(m_confirmPopup == false && hit2D.collider == m_checkCollider)
 				{
-					if(hit2D.collider == m_nextstage.collider2D)
+					if(hit2D.collider == m_nextstage.collider2D && !m_nextstage.GetComponent<ButtonUI>().LockButton)
 					{	
 						this.transform.localScale 	= Vector3.zero;
 						// The reset runs before Stage is incremented and the next scene is loaded,
@@ -277,7 +277,7 @@ public class Result : MonoBehaviour {
 						Globals.GetInstance().Stage++;
 						Application.LoadLevel("GamePlay");
 					}
-					else if(hit2D.collider == m_mainmenu.collider2D)
+					else if(hit2D.collider == m_mainmenu.collider2D && !m_mainmenu.GetComponent<ButtonUI>().LockButton)
 					{
 						m_confirm.transform.localScale 	= Vector3.one;
 						m_confirmPopup					= true;

@@ -1,5 +1,5 @@
 // Stand-in for the Android rate-dialog plug-in: the dialog is printed to the console, and the
-// answer comes from whoever sees it, through Answer.
+// answer comes from whoever sees it, through Answer on the dialog last shown (Shown).
 using System;
 using UnityEngine;
 
@@ -14,10 +14,14 @@ public class AndroidRateUsPopUp
 {
 	public event Action<AndroidDialogResult> OnComplete;
 
+	/// <summary>The dialog last created, for whoever answers it.</summary>
+	public static AndroidRateUsPopUp Shown;
+
 	public static AndroidRateUsPopUp Create(string title, string message, string url)
 	{
 		Debug.Log("[" + title + "] " + message + " (" + url + ")");
-		return new AndroidRateUsPopUp();
+		Shown = new AndroidRateUsPopUp();
+		return Shown;
 	}
 
 	/// <summary>The player's answer: closes the dialog and raises OnComplete.</summary>

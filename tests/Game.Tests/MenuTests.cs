@@ -65,6 +65,17 @@ public class MenuTests : GameTest
 		Assert.Equal(GameText.text().getText("UNLOCK_WARMODE_LINE1"), Line("Text_lock", 1));
 		Assert.False(Globals.GetInstance().UnlockWarMode);
 		Engine.Step(60 * 4 + 2);
+		// A press on battle released elsewhere, then a press on empty space released on battle.
+		Vector3 empty = new Vector3(-4, 2.5f, 0);
+		TestScene.Touch(b[1].transform.position, TouchPhase.Began);
+		Engine.Step();
+		TestScene.Touch(empty, TouchPhase.Ended);
+		Engine.Step();
+		TestScene.Touch(empty, TouchPhase.Began);
+		Engine.Step();
+		TestScene.Touch(b[1].transform.position, TouchPhase.Ended);
+		Engine.Step(2);
+		Assert.Equal("", Application.loadedLevelName);
 		TestScene.Tap(b[1].gameObject);
 		Engine.Step();
 		Assert.Equal("WarNew", Application.loadedLevelName);
@@ -298,7 +309,7 @@ public class MenuTests : GameTest
 		Assert.Single(log);
 		Application.RegisterLogCallback(null);
 
-		AndroidRateUsPopUp popup = (AndroidRateUsPopUp)typeof(AppRatingManager).GetField("androidRateUsPopUp", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(manager);
+		AndroidRateUsPopUp popup = AndroidRateUsPopUp.Shown;
 		popup.Answer(AndroidDialogResult.REMIND);
 		Assert.False(PlayerPrefs.HasKey("AppRatingManager_rated"));
 		popup.Answer(AndroidDialogResult.RATED);
@@ -310,7 +321,7 @@ public class MenuTests : GameTest
 		Engine.Step();
 		Assert.Equal(2, PlayerPrefs.GetInt("AppRatingManager_Sessions"));
 		manager.RateApp();
-		popup = (AndroidRateUsPopUp)typeof(AppRatingManager).GetField("androidRateUsPopUp", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(manager);
+		popup = AndroidRateUsPopUp.Shown;
 		popup.Answer(AndroidDialogResult.DECLINED);
 		Assert.True(PlayerPrefs.HasKey("AppRatingManager_rated"));
 	}

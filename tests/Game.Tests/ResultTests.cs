@@ -161,6 +161,10 @@ public class ResultTests : GameTest
 		Assert.Equal(1, PlayerPrefs.GetInt("_GameStage"));
 		Assert.Equal(Vector3.one, GameObject.Find("Text_lock").transform.localScale);
 		Assert.True(Btn("Result/btn_MainMenu").GetComponent<ButtonUI>().LockButton);
+		TestScene.Tap(Btn("Result/btn_NextStage"));
+		TestScene.Tap(Btn("Result/btn_MainMenu"));
+		Assert.Equal("", Application.loadedLevelName);
+		Assert.Equal(Vector3.zero, GameObject.Find("Result/confirm").transform.localScale);
 		Engine.Step(250);
 		Assert.Equal(Vector3.zero, GameObject.Find("Text_lock").transform.localScale);
 		Assert.False(Btn("Result/btn_MainMenu").GetComponent<ButtonUI>().LockButton);

@@ -249,8 +249,8 @@ public class UITests : GameTest
 		string temp = Directory.CreateTempSubdirectory("ai-layout-").FullName;
 		try
 		{
-			// The editor writes to a fixed Windows folder, which here is relative to the working folder.
-			Directory.CreateDirectory(Path.Combine(temp, "C:/Users/sampleuser/Documents/ai_susume"));
+			// The editor writes to a fixed Windows folder, which here is relative to the working folder
+			// and does not exist yet.
 			Directory.SetCurrentDirectory(temp);
 			Application.RegisterLogCallback((text, stack, type) => logs.Add(text));
 			Engine.Step();
