@@ -1,6 +1,7 @@
 // The start: plays the engine's part for the first screen, MainMenu. It builds the objects the
-// menu looks up, adds InputUI and MainMenu, touches the battle-mode button, steps frames and prints
-// what the screen shows. Progress is kept in PlayerPrefs.txt beside the program.
+// menu looks up, the text art (blank sprites) handed to TextUI by a TextUILoader, adds InputUI and
+// MainMenu, touches the battle-mode button, steps frames and prints what the screen shows.
+// Progress is kept in PlayerPrefs.txt beside the program.
 using System;
 using UnityEngine;
 
@@ -26,6 +27,11 @@ public static class Program
 		return go;
 	}
 
+	static string Label(string button)
+	{
+		return GameObject.Find("Menu/button/" + button + "/btnText").GetComponent<SpriteRenderer>().sprite.name;
+	}
+
 	static void Show(string when)
 	{
 		GameObject notice = GameObject.Find("Text_lock");
@@ -35,18 +41,31 @@ public static class Program
 			notice.transform.Find("_textinfo/line2").GetComponent<TextMesh>().text + "\""));
 		Console.WriteLine("   arcade button " + (GameObject.Find("Menu/button/btn_ArcadeMode").GetComponent<ButtonUI>().LockButton ? "locked" : "open") +
 			", battle button " + (GameObject.Find("Menu/button/btn_WarMode").GetComponent<ButtonUI>().LockButton ? "locked" : "open"));
+		Console.WriteLine("   battle button label: " + Label("btn_WarMode"));
 		Console.WriteLine("   level loaded: " + (Application.loadedLevelName == "" ? "(none)" : Application.loadedLevelName));
 	}
 
 	public static void Main()
 	{
 		Make("InputUI", typeof(InputUI));
-		Make("Menu/Logo", typeof(SpriteRenderer));
-		foreach (string button in new[] { "btn_ArcadeMode", "btn_WarMode", "btn_Option" })
+		string[] labels = { "arcademode", "warmode", "option" };
+		GameObject text = Make("TextUI");
+		text.SetActive(false);
+		TextUILoader loader = text.AddComponent<TextUILoader>();
+		loader.textSprites = new Sprite[labels.Length * 2];
+		for (int i = 0; i < labels.Length; i++)
 		{
-			GameObject b = Make("Menu/button/" + button, typeof(SpriteRenderer), typeof(BoxCollider2D));
+			loader.textSprites[i * 2] = new Sprite { name = labels[i] + "_up" };
+			loader.textSprites[i * 2 + 1] = new Sprite { name = labels[i] + "_down" };
+		}
+		text.SetActive(true);
+		Make("Menu/Logo", typeof(SpriteRenderer));
+		string[] buttons = { "btn_ArcadeMode", "btn_WarMode", "btn_Option" };
+		for (int i = 0; i < buttons.Length; i++)
+		{
+			GameObject b = Make("Menu/button/" + buttons[i], typeof(SpriteRenderer), typeof(BoxCollider2D));
 			b.SetActive(false);
-			b.AddComponent<ButtonUI>().textBtnName = "null";
+			b.AddComponent<ButtonUI>().textBtnName = labels[i];
 			b.GetComponent<ButtonUI>().LockButton = false;
 			b.SetActive(true);
 		}
@@ -62,6 +81,7 @@ public static class Program
 		Vector3 war = GameObject.Find("Menu/button/btn_WarMode").transform.position;
 		Engine.Touch(war.x * 100f + Screen.width / 2f, war.y * 100f + Screen.height / 2f, TouchPhase.Began);
 		Engine.Step();
+		Console.WriteLine("-- battle-mode button pressed\n   battle button label: " + Label("btn_WarMode"));
 		Engine.Touch(war.x * 100f + Screen.width / 2f, war.y * 100f + Screen.height / 2f, TouchPhase.Ended);
 		Engine.Step();
 		Show("battle-mode button touched");

@@ -96,18 +96,19 @@ public class MenuTests : GameTest
 	[Fact]
 	public void Job02_ButtonUI_PressReleaseLoadsScene_IapUnpaidIgnoresTapsFor3s()
 	{
-		Dictionary<string, Sprite> sprites = new Dictionary<string, Sprite>();
-		sprites["btn_up"] = new Sprite { name = "up" };
-		sprites["btn_down"] = new Sprite { name = "down" };
-		TextUI.GetInstance().setTextSprites = sprites;
+		GameObject art = TestScene.Make("TextArt");
+		art.SetActive(false);
+		art.AddComponent<TextUILoader>().textSprites = new[] { new Sprite { name = "btn_up" }, new Sprite { name = "btn_down" } };
+		art.SetActive(true);
 		ButtonUI go = Button("Go", goToScene: "Option");
 		Engine.Step();
 		SpriteRenderer text = go.transform.Find("btnText").GetComponent<SpriteRenderer>();
-		Assert.Equal("up", text.sprite.name);
+		Assert.Equal("btn_up", text.sprite.name);
+		Assert.Equal("ui_textNotFound", TextUI.GetInstance().getTextSpriteByName("other_up").name);
 		TestScene.Touch(go.transform.position, TouchPhase.Began);
 		Engine.Step();
 		Assert.Equal(new Color(1, 1, 1, 1), go.GetComponent<SpriteRenderer>().color);
-		Assert.Equal("down", text.sprite.name);
+		Assert.Equal("btn_down", text.sprite.name);
 		TestScene.Touch(go.transform.position, TouchPhase.Ended);
 		Engine.Step(2);
 		Assert.Equal("Option", Application.loadedLevelName);
