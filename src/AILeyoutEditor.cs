@@ -29,12 +29,12 @@ public class AILeyoutEditor : MonoBehaviour
 		if( Input.GetKeyDown("s") )
 		{
 			m_data = string.Empty;
+			Directory.CreateDirectory(FILE_SAVE_LOCATION);
 			foreach( Transform ta in m_enermies.transform )
 			{
 				// A child named "Tank" at (1.5, -2) adds the line "{Type}Tank{X}1.5{Y}-2"; the
 				// file is rewritten after each child, so it ends up with every line.
 				m_data += "{Type}" + ta.name + "{X}" + ta.localPosition.x + "{Y}" + ta.localPosition.y + "\n";
-				Directory.CreateDirectory(FILE_SAVE_LOCATION);
 				File.WriteAllText(FILE_SAVE_LOCATION + FILE_NAME + ".txt", m_data);				
 			}
 			// With no child objects, no file is written and the parse logs nothing.
