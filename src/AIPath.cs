@@ -7,6 +7,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class AIPath
@@ -62,12 +63,12 @@ public class AIPath
 
 				startIndex = line.IndexOf (tagX) + tagX.Length;
 				size = line.IndexOf (tagY) - ( line.IndexOf(tagX)+tagX.Length);
-				// Convert.ToSingle parses with the current culture's decimal separator.
-				float x = Convert.ToSingle(line.Substring (startIndex, size)) + randomF;
+				// The path files use a dot as decimal separator on every device.
+				float x = Convert.ToSingle(line.Substring (startIndex, size), CultureInfo.InvariantCulture) + randomF;
 
 				startIndex = line.IndexOf (tagY) + tagY.Length;
 				size = line.Length - (line.IndexOf(tagY)+tagY.Length);
-				float y = Convert.ToSingle(line.Substring (startIndex, size)) + randomF;
+				float y = Convert.ToSingle(line.Substring (startIndex, size), CultureInfo.InvariantCulture) + randomF;
 
 				if( vector == "normal" ){
 					m_pathNormalX.Add (x);

@@ -483,8 +483,10 @@ public class AIScript : MonoBehaviour
                 (ConvertPosition.toVerticalGrid(pos.y) * Constant.BATTLEAREA_SQUARE_GRID_WIDTH));
 
             // Re-rolls the offset until the item lands on a cell not marked "1", so that drops are
-            // not placed inside blocks. The x spread widens to ±0.2 on each retry.
-            while (m_map.GetComponent<MapScript>().mapValue.blockValueList[i] == "1")
+            // not placed inside blocks. The x spread widens to ±0.2 on each retry. A unit that dies
+            // with only blocks within reach keeps the 100th roll.
+            int tries = 0;
+            while (m_map.GetComponent<MapScript>().mapValue.blockValueList[i] == "1" && tries++ < 100)
             {
                 pos = new Vector3(transform.localPosition.x + UnityEngine.Random.Range(-0.2f, 0.2f), 
                     transform.localPosition.y + UnityEngine.Random.Range(-0.16f, 0.16f), transform.localPosition.z);
@@ -1238,8 +1240,8 @@ public class AIScript : MonoBehaviour
                 state = AIState.ATTACK_TANK;
             }
             // The target block's index comes from its name suffix, which follows the "block"
-            // prefix.
-            int index = int.Parse(m_block.gameObject.name.Substring(5, m_block.gameObject.name.Length - 5));
+            // prefix; it is read only while the block is still there.
+            int index = m_block ? int.Parse(m_block.gameObject.name.Substring(5, m_block.gameObject.name.Length - 5)) : -1;
             if (m_block && m_map.GetComponent<MapScript>().BlockHPList[index] > 0)
             {
                 m_vMove = Vector3.Normalize(transform.position - m_block.position);

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 public class CreateEnemy : MonoBehaviour {
@@ -54,13 +55,12 @@ public class CreateEnemy : MonoBehaviour {
 								
 								index = item.IndexOf (sXMarker) + sXMarker.Length;
 								length = item.IndexOf (sYMarker) - (item.IndexOf (sXMarker) + sXMarker.Length);
-								// Convert.ToSingle reads the text with the current culture, so the
-								// decimal separator follows the device settings.
-								float posX = System.Convert.ToSingle (item.Substring (index, length));
+								// The layout files use a dot as decimal separator on every device.
+								float posX = System.Convert.ToSingle (item.Substring (index, length), CultureInfo.InvariantCulture);
 								
 								index = item.IndexOf (sYMarker) + sYMarker.Length;
 								length = item.IndexOf (sPath) - (item.IndexOf (sYMarker) + sYMarker.Length);
-								float posY = System.Convert.ToSingle (item.Substring (index, length));
+								float posY = System.Convert.ToSingle (item.Substring (index, length), CultureInfo.InvariantCulture);
 								
 								index = item.IndexOf (sPath) + sPath.Length;
 								length = item.Length - (item.IndexOf (sPath) + sPath.Length);

@@ -24,8 +24,8 @@ public class GameAI {
 	private string[] m_stringSeparators = new string[] {"\n"};
 	
 	/// <summary>
-	/// Sorts lines from the AI list by their three-letter prefix; every line, including an empty
-	/// last one, must be at least three characters or Substring throws.
+	/// Sorts lines from the AI list by their three-letter prefix; a blank or shorter line, such as
+	/// an empty last one, matches none.
 	/// </summary>
 	private GameAI() 
 	{
@@ -44,23 +44,23 @@ public class GameAI {
 		// A line that matches no prefix is ignored.
 		foreach (string txt in words) 
 		{
-			if(txt.Substring(0, 3) == "aip")
+			if(txt.StartsWith("aip"))
 			{
 				m_practiceMode.Add(txt);
 			}
-			else if (txt.Substring(0, 3) == "aie")
+			else if (txt.StartsWith("aie"))
 			{
 				m_easyMode.Add(txt);
 			}
-			else if (txt.Substring(0, 3) == "ain")
+			else if (txt.StartsWith("ain"))
 			{
 				m_normalMode.Add(txt);
 			}
-			else if (txt.Substring(0, 3) == "aih")
+			else if (txt.StartsWith("aih"))
 			{
 				m_hardMode.Add(txt);
 			}
-			else if (txt.Substring(0, 3) == "aiv")
+			else if (txt.StartsWith("aiv"))
 			{
 				m_veryhardMode.Add(txt);
 			}

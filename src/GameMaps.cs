@@ -24,8 +24,8 @@ public class GameMaps {
 	private string[] m_stringSeparators = new string[] {"\n"};
 	
 	/// <summary>
-	/// Sorts lines from the map list by their four-letter prefix; every line, including an empty
-	/// last one, must be at least four characters or Substring throws.
+	/// Sorts lines from the map list by their four-letter prefix; a blank or shorter line, such as
+	/// an empty last one, matches none.
 	/// </summary>
 	private GameMaps() 
 	{
@@ -46,23 +46,23 @@ public class GameMaps {
 		foreach (string txt in words) 
 		{
 						
-			if(txt.Substring(0, 4) == "mapp")
+			if(txt.StartsWith("mapp"))
 			{
 				m_practiceMode.Add(txt);
 			}
-			else if (txt.Substring(0, 4) == "mape")
+			else if (txt.StartsWith("mape"))
 			{
 				m_easyMode.Add(txt);
 			}
-			else if (txt.Substring(0, 4) == "mapn")
+			else if (txt.StartsWith("mapn"))
 			{
 				m_normalMode.Add(txt);
 			}
-			else if (txt.Substring(0, 4) == "maph")
+			else if (txt.StartsWith("maph"))
 			{
 				m_hardMode.Add(txt);
 			}
-			else if (txt.Substring(0, 4) == "mapv")
+			else if (txt.StartsWith("mapv"))
 			{
 				m_veryhardMode.Add(txt);
 			}

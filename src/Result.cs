@@ -386,7 +386,7 @@ public class Result : MonoBehaviour {
 			if(GameObject.Find("TextAnimation")){
 				Destroy(GameObject.Find("TextAnimation").gameObject);
 			}
-			GameObject.Find("Text").transform.localScale = Vector3.zero;
+			m_textLine1.transform.parent.localScale = Vector3.zero;
 			//	hide clear text UI. 
 			m_imageTextClear.transform.localScale = Vector3.zero;
 			m_showMenu = true;

@@ -78,14 +78,15 @@ public class SelectTank : MonoBehaviour {
 					}
 					
 					// Index wraps: left from 0 goes to the last tank and right past the end goes
-					// to 0. With no tanks, Count-1 is -1, which the check below skips.
+					// to 0. With no tanks either way gives -1, which the check below skips and
+					// which selects nothing.
 					if(m_tankIndex < 0)
 					{
 						m_tankIndex = Globals.GetInstance().GetCurrentTanks().Count-1;
 					}
 					else if(m_tankIndex >= Globals.GetInstance().GetCurrentTanks().Count)
 					{
-						m_tankIndex = 0;
+						m_tankIndex = Globals.GetInstance().GetCurrentTanks().Count > 0 ? 0 : -1;
 					}
 
 					if(m_tankIndex != -1)
@@ -99,6 +100,10 @@ public class SelectTank : MonoBehaviour {
 						m_textInfoLine2.GetComponent<TextMesh>().text 		= GameText.text().getText (_line2);
 						
 						
+					}
+					else
+					{
+						m_selected = false;
 					}
 					
 				}

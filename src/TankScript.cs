@@ -367,10 +367,10 @@ public class TankScript : MonoBehaviour {
 										m_distanceX = 0;
 										m_distanceY = 0;
 									}
-								}else if(m_tankState == TankState.MOVING_RANDOM && m_type != UNIT_RESOURCES_TYPE){
+								}else if(m_tankState == TankState.MOVING_RANDOM && m_type != UNIT_RESOURCES_TYPE && m_enemy){
 									// Both this branch and FIND_ENEMY read m_enemy. It is null
-									// until some enemy has been seen, so wandering must follow at
-									// least one targeting pass.
+									// until some enemy has been seen, or once the one seen is
+									// gone, and then the unit simply wanders on.
 									float _distance = Mathf.Sqrt(Mathf.Pow(transform.localPosition.x - m_enemy.localPosition.x,2) + Mathf.Pow(transform.localPosition.y - m_enemy.localPosition.y,2));
 									
 								

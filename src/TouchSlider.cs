@@ -139,13 +139,15 @@ public class TouchSlider : MonoBehaviour {
             int countPos = 0;
             m_page = 0;
             // Walks whole units up to the strip's distance and adds a page each time a unit passes
-            // a page midpoint. With Horizontal 10 and x -16, countPos takes the values 1 to 17 and
-            // matches at 6 and 16, giving page 2 at -20. At x -14.5, only 6 matches, giving page
-            // 1.
+            // a page midpoint, that is when countPos - 1 is the first whole unit at or past it.
+            // With Horizontal 10 and x -16, countPos takes the values 1 to 17 and matches at 6 and
+            // 16, giving page 2 at -20. At x -14.5, only 6 matches, giving page 1. With Horizontal
+            // 5, it matches at 4, 9, 14 and so on.
             while (countPos <= Mathf.Abs(transform.localPosition.x))
             {
                 countPos += 1;
-                if (countPos % Horizontal == (Horizontal / 2) + 1)
+                float pastPage = (countPos - 1) % Horizontal;
+                if (pastPage >= Horizontal / 2 && pastPage < Horizontal / 2 + 1)
                 {
                     m_page += 1;
                     // This keeps a drag past the end from selecting a page beyond the last.

@@ -77,6 +77,11 @@ public class WarEnemyBullet : MonoBehaviour {
                     EffectUI.create("efx_destroy", m_hitObject.transform.position);
                     GameSound.StartSFX("DestoryUnit", false);
                 }
+                else
+                {
+                    // A base or city that survives the hit shows again after its flash.
+                    m_hitObject.GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 1);
+                }
             }
             m_attackCountFame++;
         }

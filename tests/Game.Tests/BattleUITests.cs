@@ -221,17 +221,22 @@ public class BattleUITests : GameTest
 		GameObject sel = Stepper();
 		TankScript a = Tank("uTank0", 1, 25, 0, 1);
 		TankScript repair = Tank("uTank1", 4, 0, 7, -1);
-		Globals.GetInstance().GetCurrentTanks().AddRange(new[] { a.gameObject, repair.gameObject });
 		Engine.Step();
 		Globals.GetInstance().onState = GameState.PAUSE_SET_FORMATION;
 		Engine.Step();
 		GameObject left = GameObject.Find("BattleArea/Interface/btnSelect/_left");
+		GameObject right = GameObject.Find("BattleArea/Interface/btnSelect/_right");
 
+		TestScene.Tap(right);   // with no tanks either arrow selects nothing
+		TestScene.Tap(left);
+		Assert.Equal(Vector3.zero, GameObject.Find("BattleArea/Interface/tankinfo").transform.localScale);
+
+		Globals.GetInstance().GetCurrentTanks().AddRange(new[] { a.gameObject, repair.gameObject });
 		TestScene.Tap(left);   // from before the first tank to the last
 		Assert.True(repair.TankSelect);
 		Assert.Equal(7, Stat("BattleArea/Interface/tankinfo", "_atk||pow"));
 		Assert.Equal(3.2f, GameObject.Find("BattleArea/Interface/tankinfo").transform.localPosition.y, 3);
-		TestScene.Tap(GameObject.Find("BattleArea/Interface/btnSelect/_right"));   // past the end to the first
+		TestScene.Tap(right);   // past the end to the first
 		Assert.True(a.TankSelect);
 		Assert.False(repair.TankSelect);
 

@@ -1,16 +1,26 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
 public class DataTests : GameTest, IDisposable
 {
+	readonly CultureInfo m_culture = CultureInfo.CurrentCulture;
+
 	// The paths the scripts keep in statics outlive a test; back to their defaults.
 	public void Dispose()
 	{
 		MapScript.MapPath = string.Empty;
 		CreateEnemy.AIPath = string.Empty;
+		CultureInfo.CurrentCulture = m_culture;
+	}
+
+	/// <summary>A device whose decimal separator is a comma.</summary>
+	static void CommaDevice()
+	{
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 	}
 
 	/// <summary>BattleArea/Map as the scene holds it: MapScript with its sprite tables set before Awake.</summary>
@@ -90,6 +100,7 @@ public class DataTests : GameTest, IDisposable
 	[Fact]
 	public void Job11_CreateEnemy_SpawnsEveryArcadeLayoutOnOpenCells()
 	{
+		CommaDevice();
 		RegisterEnemies();
 		Globals.GetInstance().GameMode = Globals.GAME_ARCADE_MODE;
 		GameObject enemies = TestScene.Make("BattleArea/Enemies", typeof(CreateEnemy));
@@ -159,6 +170,24 @@ public class DataTests : GameTest, IDisposable
 	[Fact]
 	public void Job31_GameMapsGameAI_TwoStagesPerDifficultyThenStageClear()
 	{
+		// The lists as a text file usually ends: with a newline.
+		string root = Engine.ResourcesRoot;
+		Engine.ResourcesRoot = Path.Combine(Path.GetTempPath(), "game-tests-lists-" + Environment.ProcessId);
+		try
+		{
+			foreach (string list in new[] { Constant.MAPLIST_PATH, Constant.AILIST_PATH })
+			{
+				Directory.CreateDirectory(Path.Combine(Engine.ResourcesRoot, "Data"));
+				File.WriteAllText(Path.Combine(Engine.ResourcesRoot, list + ".txt"), File.ReadAllText(Path.Combine(root, list + ".txt")) + "\n");
+			}
+			GameMaps.GetInstance();
+			GameAI.GetInstance();
+		}
+		finally
+		{
+			Engine.ResourcesRoot = root;
+		}
+
 		string[] modes = { "p", "e", "n", "h", "v" };
 		for (int mode = 0; mode < 5; mode++)
 		{
@@ -234,6 +263,7 @@ public class DataTests : GameTest, IDisposable
 	[Fact]
 	public void Job34_AIPathWarEnemyDestroyConvertPosition()
 	{
+		CommaDevice();
 		AIPath path = new AIPath("path1");
 		Assert.Equal(new List<float> { -1.52f, -1.52f }, path.getPathNormalX);
 		Assert.Equal(new List<float> { 2f, -1.5f }, path.getPathNormalY);

@@ -89,16 +89,25 @@ public class UITests : GameTest
 		At(dx, 0, TouchPhase.Ended);
 	}
 
-	[Fact]
-	public void Job22_TouchSlider_SwipeSnapsToPagesAndHidesArrowsAtTheEnds()
+	/// <summary>A strip of three pages, started.</summary>
+	static GameObject Strip(float horizontal)
 	{
 		GameObject strip = TestScene.Make("Strip");
 		TouchSlider slider = strip.AddComponent<TouchSlider>();
 		slider.Images = new Sprite[3];
-		slider.Horizontal = 10;
+		slider.Horizontal = horizontal;
 		slider.Speed = 1;
-		Transform left = TestScene.Make("Arrow/Left").transform, right = TestScene.Make("Arrow/Right").transform;
+		TestScene.Make("Arrow/Left");
+		TestScene.Make("Arrow/Right");
 		Engine.Step();
+		return strip;
+	}
+
+	[Fact]
+	public void Job22_TouchSlider_SwipeSnapsToPagesAndHidesArrowsAtTheEnds()
+	{
+		GameObject strip = Strip(10);
+		Transform left = GameObject.Find("Arrow/Left").transform, right = GameObject.Find("Arrow/Right").transform;
 		Assert.Equal(new Vector3(20, 0, 0), strip.transform.GetChild(2).localPosition);
 		Assert.Equal(Vector3.zero, left.localScale);
 		Assert.Equal(new Vector3(-1, 1, 1), right.localScale);
@@ -121,6 +130,13 @@ public class UITests : GameTest
 		Engine.Step(60);
 		Assert.Equal(0f, strip.transform.localPosition.x);
 		Assert.Equal(Vector3.zero, left.localScale);
+
+		// An odd page width: a swipe past half a page snaps to the next one.
+		TestScene.Fresh();
+		strip = Strip(5);
+		Swipe(-4);
+		Engine.Step(60);
+		Assert.Equal(-5f, strip.transform.localPosition.x);
 	}
 
 	[Fact]

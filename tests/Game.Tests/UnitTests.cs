@@ -7,8 +7,8 @@ using Xunit;
 public class UnitTests : GameTest
 {
 	// The battle scene the units look up: the area with its screen corners, groups, selection
-	// panel, the block map (map_w_03) and the bullet prefabs.
-	static MapScript Battle(System.Type controller = null)
+	// panel, the block map (map_w_03 unless named) and the bullet prefabs.
+	static MapScript Battle(System.Type controller = null, string mapPath = "map_w_03")
 	{
 		TestScene.Make("BattleArea/_screenTopLeft").transform.position = new Vector3(-2.56f, 3.2f, 0f);
 		TestScene.Make("BattleArea/_screenDownRight").transform.position = new Vector3(2.56f, -3.2f, 0f);
@@ -44,7 +44,7 @@ public class UnitTests : GameTest
 			Engine.RegisterPrefab("Object/Block/" + n, block);
 			blockNames.Add(n);
 		}
-		MapScript.MapPath = "map_w_03";
+		MapScript.MapPath = mapPath;
 		GameObject mapObject = TestScene.Make("BattleArea/Map");
 		mapObject.SetActive(false);
 		MapScript map = mapObject.AddComponent<MapScript>();
@@ -247,7 +247,7 @@ public class UnitTests : GameTest
 	}
 
 	[Fact]
-	public void AIScript_DeathAtZeroHitPointsScoresAndDropsOffTheBlocks()
+	public void AIScript_DeathAtZeroHitPointsScoresAndDropsOffTheBlocksWhereItCan()
 	{
 		MapScript map = Battle();
 		// Over the wall at row 21, column 6.
@@ -266,6 +266,17 @@ public class UnitTests : GameTest
 			int cell = ConvertPosition.toHorizontalGrid(item.localPosition.x) + ConvertPosition.toVerticalGrid(item.localPosition.y) * Constant.BATTLEAREA_SQUARE_GRID_WIDTH;
 			Assert.Equal("0", map.mapValue.blockValueList[cell]);
 		}
+
+		// Inside maph1's block of rows 22-27, columns 6-14, no cell in reach is open: the items still drop.
+		TestScene.Fresh();
+		Battle(null, "maph1");
+		AIScript walled = Enemy("Enemy_A1", 1, -0.88f, 0.48f);
+		walled.MoveSpeed = 0f;
+		Engine.Step();
+		walled.HitPoint = 0;
+		Engine.Step();
+		Assert.True(walled == null);
+		Assert.NotEqual(0, Items().childCount);
 	}
 
 	[Fact]
@@ -319,6 +330,16 @@ public class UnitTests : GameTest
 
 		Assert.Contains(Shots(), s => s.currentUnit == tank.transform && s.targetUnit == near.transform && s.Damage == 30);
 		Assert.Contains(Shots(), s => s.currentUnit == hunter.transform && s.targetUnit == weak.transform);
+	}
+
+	[Fact]
+	public void TankScript_WandersWithNoEnemyInTheField()
+	{
+		Battle();
+		TankScript tank = Tank("uTank0", 0f, -1f);
+		tank.MaxTimeIdle = 0f;
+		Engine.Step(120);
+		Assert.True(Vector3.Distance(tank.transform.position, new Vector3(0f, -1f, 0f)) > 0.3f);
 	}
 
 	[Fact]

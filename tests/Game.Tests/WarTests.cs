@@ -107,6 +107,7 @@ public class WarTests : GameTest
 		for (int i = 0; i < WarMap.BASE_AND_CITY_HP - 1; i++)
 			Shoot(city);
 		Assert.Equal(1, map.getBaseAndCityHP("1x7"));
+		Assert.Equal(Color.white, city.GetComponent<SpriteRenderer>().color);
 		Assert.Equal(WarMap.IS_CITY, map.getMapList()[1, 7]);
 		Assert.Equal(GameState.IDLE, Globals.GetInstance().onState);
 		Assert.Null(GameObject.Find("BattleArea/Bullets/EnemyBullet"));
