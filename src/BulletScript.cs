@@ -78,13 +78,12 @@ public class BulletScript : MonoBehaviour {
 		
 		string target =  other.gameObject.name;
 
-		// Names shorter than five characters make Substring throw here and in the checks below.
-		if (target != m_name && m_targetEnemy && other.gameObject == m_targetEnemy.gameObject && m_name.Substring(0, 5) != "Enemy" && !isBulletRepair) {
+		if (target != m_name && m_targetEnemy && other.gameObject == m_targetEnemy.gameObject && !m_name.StartsWith("Enemy") && !isBulletRepair) {
 			other.gameObject.GetComponent<AIScript>().HitPoint -= m_damage;
 			EffectUI.create ("efx_hitEnemy", other.gameObject.transform.position);
 			m_hitObj = true;
 		} 
-		else if(target.Substring(0, 5) == "block"){
+		else if(target.StartsWith("block")){
 			if(m_targetEnemy != null) {
 				// Block names are "block" followed by the list index, e.g. "block12" gives index
 				// 12.
@@ -106,7 +105,7 @@ public class BulletScript : MonoBehaviour {
 
 		else if (isAI || isBulletRepair) {
 						if (target != m_name) {
-								if ((target.Substring (0, 5) == "uTank") || (target == "BaseTank")) {
+								if ((target.StartsWith("uTank")) || (target == "BaseTank")) {
 										if (m_targetEnemy && other.gameObject == m_targetEnemy.gameObject) {
 												m_hitObj = true;
 							

@@ -29,7 +29,7 @@ public class Constant
 
 	public static float BATTALE_AREA_WIDTH_1X = 512f;
 	public static float BATTALE_AREA_WIDTH_1point5X = 768f;
-	public static float BATTALE_AREA_WIDTH_2X = 1028f;
+	public static float BATTALE_AREA_WIDTH_2X = 1024f;
 
 	public static int GAME_MAKE_DIRECTION_SCALE = 50;
 	public static int GAME_MAKE_RANGE_SCALE = 7;

@@ -14,6 +14,8 @@ public class Lose : MonoBehaviour {
 	private GameObject m_textLine2;
 	private GameObject m_numberLine2;
 
+	private GameObject m_text;		// root of the score lines, found before the labels named Text are made
+
 	private bool			m_confirmPopup;
 	
 	private string			m_loadlevel;
@@ -48,6 +50,7 @@ public class Lose : MonoBehaviour {
 		m_btnYes		= m_confirm.transform.FindChild ("btn_yes").gameObject;
 		m_btnNo			= m_confirm.transform.FindChild ("btn_no").gameObject;
 		
+		m_text			= GameObject.Find ("Text");
 		createTextUI("quittext", 	m_confirm.transform, new Vector3 (0, 0.8f, -0.1f));
 		createTextUI("yes", 		m_btnYes.transform, new Vector3 (0, 0.0f, -0.1f));
 		createTextUI("no", 			m_btnNo.transform, new Vector3 (0, 0.0f, -0.1f));
@@ -179,7 +182,7 @@ public class Lose : MonoBehaviour {
 						}
 
 						if (m_showLeaderBoard) {
-								GameObject.Find ("Text").transform.localScale = Vector3.zero;
+								m_text.transform.localScale = Vector3.zero;
 								GameObject.Find ("Rank").GetComponent<HighScoreObject> ().setLayer ("Title");
 								GameObject.Find ("Rank").GetComponent<HighScoreObject> ().highLightAtScore (m_totalScore);
 						}

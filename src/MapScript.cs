@@ -218,7 +218,7 @@ public class MapScript : MonoBehaviour
 		}
 
 		//choke up left
-		if(checkIndex_upLeft > 0 && !upBlock && !leftBlock)
+		if(checkIndex_upLeft >= 0 && !upBlock && !leftBlock)
 		{
 			if(m_gameMap.blockValueList[checkIndex_upLeft]=="0")
 			{
