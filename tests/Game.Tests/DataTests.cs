@@ -175,9 +175,9 @@ public class DataTests : GameTest, IDisposable
 		Engine.ResourcesRoot = Path.Combine(Path.GetTempPath(), "game-tests-lists-" + Environment.ProcessId);
 		try
 		{
+			Directory.CreateDirectory(Path.Combine(Engine.ResourcesRoot, "Data"));
 			foreach (string list in new[] { Constant.MAPLIST_PATH, Constant.AILIST_PATH })
 			{
-				Directory.CreateDirectory(Path.Combine(Engine.ResourcesRoot, "Data"));
 				File.WriteAllText(Path.Combine(Engine.ResourcesRoot, list + ".txt"), File.ReadAllText(Path.Combine(root, list + ".txt")) + "\n");
 			}
 			GameMaps.GetInstance();
