@@ -1218,7 +1218,7 @@ public class AIScript : MonoBehaviour
             {
                 m_vMove = Vector3.Normalize(transform.position - m_vTo);
                 // Random wandering uses a fixed step of 0.001 per frame instead of MoveSpeed.
-                transform.position -= m_vMove * (float)0.001f;
+                transform.position -= m_vMove * 0.001f;
 
                 setRotation(m_vTo, transform.position);
                 Debug.DrawLine(m_vTo, transform.position);

@@ -153,7 +153,7 @@ public class GameSave
         {
             if (i < _temp.Count)
             {
-                _arrayScore[i] = _temp[_temp.Count - 1 - i] as int? ?? default(int);
+                _arrayScore[i] = _temp[_temp.Count - 1 - i];
                 // With equal scores the first match is taken, so the new entry ranks above an
                 // older equal score and the older one moves down.
                 if (_temp[_temp.Count - 1 - i] == _score && countRank == -1)
@@ -464,7 +464,7 @@ public class GameSave
 
         int index = _data.IndexOf(_tagName) + _tagName.Length;
         int length = _data.IndexOf(_tagCost) - (_data.IndexOf(_tagName) + _tagName.Length);
-        string _name = System.Convert.ToString(_data.Substring(index, length));
+        string _name = _data.Substring(index, length);
 
         index = _data.IndexOf(_tagCost) + _tagCost.Length;
         length = _data.IndexOf(_tagHp) - (_data.IndexOf(_tagCost) + _tagCost.Length);

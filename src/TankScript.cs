@@ -132,7 +132,7 @@ public class TankScript : MonoBehaviour {
 		m_tankMaxHP = TankMaxHitPoint;
 		// Integer math: 45 HP of 60 gives 4500 / 60 = 75. TankMaxHitPoint must not be zero here,
 		// or this line throws a divide-by-zero exception.
-		m_persentHP = (int)(TankHitPoint * 100 / m_tankMaxHP);
+		m_persentHP = TankHitPoint * 100 / m_tankMaxHP;
 
 
 		// Base units never move, so they skip the line renderer, focus point, tank and resource
@@ -282,7 +282,7 @@ public class TankScript : MonoBehaviour {
 					float distanceY = Mathf.Sqrt(Mathf.Pow(m_vFrom.y-m_vTo.y,2))*Constant.GAME_MAKE_DIRECTION_SCALE;
 					m_distanceX = distanceX;
 					m_distanceY = distanceY;
-					m_focusPoint.transform.position = new Vector3(m_vTo.x,m_vTo.y,1f * 0.01f);
+					m_focusPoint.transform.position = new Vector3(m_vTo.x,m_vTo.y,0.01f);
 					m_targetUI.transform.localScale = Vector3.zero;
 					m_btnSelect.GetComponent<SelectTank>().setSelect(null);
 					TankSelect = false;
@@ -302,8 +302,8 @@ public class TankScript : MonoBehaviour {
 					// m_enemy is dereferenced here. It must already have been set by a targeting
 					// pass, which is only guaranteed while the enemy group is non-empty.
 					if (m_rotateBack == 0f && m_enemies.transform.childCount != 0) {
-						float _vy = m_enemy.transform.localPosition.y - base.transform.localPosition.y;
-						float _vx = m_enemy.transform.localPosition.x - base.transform.localPosition.x; 
+						float _vy = m_enemy.transform.localPosition.y - transform.localPosition.y;
+						float _vx = m_enemy.transform.localPosition.x - transform.localPosition.x; 
 						float _angle = (Mathf.Atan2(_vy, _vx) * 180) / Mathf.PI;
 						m_tankRotation = Quaternion.Euler(0f, 0f, _angle - 90);
 					}
@@ -312,8 +312,8 @@ public class TankScript : MonoBehaviour {
 				} else if (m_rotateBack != 1f && m_tankState == TankState.MOVING) {
 					
 					m_rotateBack = 1f;
-					float _v2y = m_focusPoint.transform.position.y - base.transform.position.y;
-					float _v2x = m_focusPoint.transform.position.x - base.transform.position.x; 
+					float _v2y = m_focusPoint.transform.position.y - transform.position.y;
+					float _v2x = m_focusPoint.transform.position.x - transform.position.x; 
 					float _angle2 = (Mathf.Atan2(_v2y, _v2x) * 180) / Mathf.PI;
 					m_tankRotation = Quaternion.Euler(0f, 0f, _angle2 - 90);
 					checkRotate = true;
@@ -336,7 +336,7 @@ public class TankScript : MonoBehaviour {
 								
 								m_lineRenderer.SetPosition(0, new Vector3(transform.position.x,transform.position.y,transform.position.z + 0.05f));
 								m_lineRenderer.SetPosition(1, m_vTo);
-								float speed = (float)m_tankSpeed * Constant.GAME_SPEED_VEHICLES_REDUCE;
+								float speed = m_tankSpeed * Constant.GAME_SPEED_VEHICLES_REDUCE;
 								// checkBlockAround returns the direction from the target to the
 								// unit, so it is subtracted. Its result also sets
 								// m_directCheckX/Y, which the checks above read on the next frame.
@@ -585,7 +585,7 @@ public class TankScript : MonoBehaviour {
 
 		// state for animate hp bar.
 		if(Globals.GetInstance().onState == GameState.PAUSE_SET_FORMATION){
-			m_persentHP = (int)(TankHitPoint * 100 / m_tankMaxHP);
+			m_persentHP = TankHitPoint * 100 / m_tankMaxHP;
 			m_hpBar.transform.position = new Vector3(pos.x + 0.32f,pos.y + BarPositionY,pos.z);
 			m_hpBar.transform.rotation = Quaternion.Euler(Vector3.zero);
 			m_hpBar.transform.FindChild("ui_hp").localScale = new Vector3(m_persentHP * 0.01f, 1, 1);
@@ -770,7 +770,7 @@ public class TankScript : MonoBehaviour {
 				float distanceY =  Mathf.Sqrt(Mathf.Pow(m_vFrom.y-m_vTo.y,2))*Constant.GAME_MAKE_DIRECTION_SCALE;
 				m_distanceX = distanceX;
 				m_distanceY = distanceY;
-				m_focusPoint.transform.position = new Vector3(m_vTo.x,m_vTo.y,1f * 0.01f);
+				m_focusPoint.transform.position = new Vector3(m_vTo.x,m_vTo.y,0.01f);
 				
 				m_tankState = TankState.FIND_RESOURCES;
 			}
@@ -783,10 +783,10 @@ public class TankScript : MonoBehaviour {
 		// Cell index in row-major order: column + row * width. With a width of 20, column 3 and
 		// row 2 give 43. Its up, down, left and right neighbours are 23, 63, 42 and 44.
 		int position = ConvertPosition.toHorizontalGrid(_obj.transform.localPosition.x) + ConvertPosition.toVerticalGrid(_obj.transform.localPosition.y) * Constant.BATTLEAREA_SQUARE_GRID_WIDTH;
-		float upIndex = position - Constant.BATTLEAREA_SQUARE_GRID_WIDTH;
-		float downIndex = position + Constant.BATTLEAREA_SQUARE_GRID_WIDTH;
-		float leftIndex = position - 1;
-		float rightIndex = position + 1;
+		int upIndex = position - Constant.BATTLEAREA_SQUARE_GRID_WIDTH;
+		int downIndex = position + Constant.BATTLEAREA_SQUARE_GRID_WIDTH;
+		int leftIndex = position - 1;
+		int rightIndex = position + 1;
 		bool blockUp = false;
 		bool blockDown = false;
 		bool blockLeft = false;
@@ -810,7 +810,7 @@ public class TankScript : MonoBehaviour {
 
 		// check block up.
 		if(upIndex >= 0){
-			if(_mapGen.blockValueList[(int)upIndex] == "1"){
+			if(_mapGen.blockValueList[upIndex] == "1"){
 				blockUp = true;
 			}else{
 				blockUp = false;
@@ -821,7 +821,7 @@ public class TankScript : MonoBehaviour {
 
 		// check block down.
 		if(downIndex < _mapGen.blockValueList.Count){
-			if(_mapGen.blockValueList[(int)downIndex] == "1"){
+			if(_mapGen.blockValueList[downIndex] == "1"){
 				blockDown = true;
 			}else{
 				blockDown = false;
@@ -832,7 +832,7 @@ public class TankScript : MonoBehaviour {
 
 		// check block left.
 		if(leftIndex >= 0){
-			if(_mapGen.blockValueList[(int)leftIndex] == "1" || leftIndex % Constant.BATTLEAREA_SQUARE_GRID_WIDTH == Constant.BATTLEAREA_SQUARE_GRID_WIDTH - 1){
+			if(_mapGen.blockValueList[leftIndex] == "1" || leftIndex % Constant.BATTLEAREA_SQUARE_GRID_WIDTH == Constant.BATTLEAREA_SQUARE_GRID_WIDTH - 1){
 				blockLeft = true;
 			}else{
 				blockLeft = false;
@@ -843,7 +843,7 @@ public class TankScript : MonoBehaviour {
 
 		// check block right.
 		if(rightIndex < _mapGen.blockValueList.Count){
-			if(_mapGen.blockValueList[(int)rightIndex] == "1" || rightIndex % Constant.BATTLEAREA_SQUARE_GRID_WIDTH == 0){
+			if(_mapGen.blockValueList[rightIndex] == "1" || rightIndex % Constant.BATTLEAREA_SQUARE_GRID_WIDTH == 0){
 				blockRight = true;
 			}else{
 				blockRight = false;
@@ -1083,7 +1083,7 @@ public class TankScript : MonoBehaviour {
 			
 			m_distanceX = distanceX;
 			m_distanceY = distanceY;
-			m_focusPoint.transform.position = new Vector3(m_vTo.x,m_vTo.y,1f * 0.01f);
+			m_focusPoint.transform.position = new Vector3(m_vTo.x,m_vTo.y,0.01f);
 			m_tankState = TankState.MOVING_RANDOM;
 		}
 	}

@@ -290,7 +290,7 @@ public class WarManager
 		_numStart = getWarAIDestroy().IndexOf(_end) + _end.Length;
 		_numLength = getWarAIDestroy().Length - (getWarAIDestroy().IndexOf(_end) + _end.Length); 
 		
-		_destorys = getWarAIDestroy().Substring(_numStart, _numLength).ToString();
+		_destorys = getWarAIDestroy().Substring(_numStart, _numLength);
 		// Example: "{Path}aiwn1{Destroy}a,b," splits into "a", "b", "". When nothing has been
 		// added, the result is a single empty string.
 		string[] _splitStringDestroys = _destorys.Split (m_stringSeparators2, StringSplitOptions.None);
