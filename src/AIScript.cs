@@ -399,8 +399,7 @@ public class AIScript : MonoBehaviour
     /// </summary>
     void AtkTanks()
     {
-        GameObject obj = null;
-        obj = Instantiate(Resources.Load("Object/Bullets/" + BulletObject)) as GameObject;
+        GameObject obj = Instantiate(Resources.Load("Object/Bullets/" + BulletObject)) as GameObject;
         obj.GetComponent<BulletScript>().currentUnit = this.gameObject.transform;
         obj.GetComponent<BulletScript>().Damage = AtkDamage;
         obj.GetComponent<BulletScript>().targetUnit = m_tank;

@@ -14,10 +14,8 @@ public class BackgroundUI : MonoBehaviour
 
 	void Awake()
 	{
-		float one = 1.0f;
-
 		// Ratio
-		transform.localScale = new Vector3(one, one, 1.0f);
+		transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 		
 		// Screen
 		screenObject = GameObject.Find("BattleArea/_screenDownRight");
@@ -31,7 +29,7 @@ public class BackgroundUI : MonoBehaviour
 		screenObject = null;
 		
 		// Property
-		m_cameraRatio = one;
+		m_cameraRatio = 1.0f;
 	}
 
 	public static float getCameraRatio

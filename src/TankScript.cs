@@ -559,11 +559,10 @@ public class TankScript : MonoBehaviour {
 					}
 				}
 				
-				int countUnit = 0;
 				// With no enemies, distance stays 0 and passes the range test, so the child count
 				// check is what stops the base from firing at nothing.
 				if(distance < target_range){
-					if(arrEnemies.childCount != countUnit){
+					if(arrEnemies.childCount != 0){
 						// The cooldown advances by a fixed TIME_OF_PERFRAME per frame, not by
 						// deltaTime, so the fire rate follows the frame rate.
 						m_timeCount += Constant.TIME_OF_PERFRAME;

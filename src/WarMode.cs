@@ -607,18 +607,14 @@ public class WarMode : MonoBehaviour
 
     private int toHorizontalGrid(float _x)
     {
-        float count = 0;
         // Maps world x to a column. For example, x = 0.32 gives round(0.5 - 0.5 + 4) = 4.
-        count = Mathf.Round(_x * GRID_AREA_SCALE_VALUE - 0.5f + (GRID_AREA_SQUARE * 0.5f));
-        return (int)count;
+        return (int)Mathf.Round(_x * GRID_AREA_SCALE_VALUE - 0.5f + (GRID_AREA_SQUARE * 0.5f));
     }
 
     private int toVerticalGrid(float _y)
     {
-        float count = 0;
         // Rows count from the top, so the result is flipped: y = 0.32 gives 7 - 4 = 3.
-        count = (GRID_AREA_SQUARE - 1) - Mathf.Round(_y * GRID_AREA_SCALE_VALUE - 0.5f + (GRID_AREA_SQUARE * 0.5f));
-        return (int)count;
+        return (int)((GRID_AREA_SQUARE - 1) - Mathf.Round(_y * GRID_AREA_SCALE_VALUE - 0.5f + (GRID_AREA_SQUARE * 0.5f)));
     }
 
     private Vector3 setPositionToGrid(int _x, int _y, float _z = 0)
