@@ -580,7 +580,7 @@ public class AIScript : MonoBehaviour
     {
         if (!DisableAttackRatation)
         {
-            float angle = Mathf.Atan2(_v1.y - _v2.y, _v1.x - _v2.x) * 180 / 3.1415927f;
+            float angle = Mathf.Atan2(_v1.y - _v2.y, _v1.x - _v2.x) * 180 / Mathf.PI;
             this.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, angle - 90f));
         }
     }
@@ -779,8 +779,8 @@ public class AIScript : MonoBehaviour
 
             // |dx| × 50 rounds to 0 when the unit is within 0.01 of the target. Here, reaching the
             // target on either axis ends the wander.
-            float m_x = Mathf.Sqrt(Mathf.Pow(transform.position.x - m_vTo.x, 2f)) * 50;
-            float m_y = Mathf.Sqrt(Mathf.Pow(transform.position.y - m_vTo.y, 2f)) * 50;
+            float m_x = Mathf.Sqrt(Mathf.Pow(transform.position.x - m_vTo.x, 2f)) * Constant.GAME_MAKE_DIRECTION_SCALE;
+            float m_y = Mathf.Sqrt(Mathf.Pow(transform.position.y - m_vTo.y, 2f)) * Constant.GAME_MAKE_DIRECTION_SCALE;
 
             if (Mathf.Round(m_x) != 0 && Mathf.Round(m_y) != 0)
             {
@@ -913,8 +913,8 @@ public class AIScript : MonoBehaviour
             {
                 m_vTo = new Vector3(m_AIpath.getPathNormalX[m_AIpath.getNormalIndex],
                     m_AIpath.getPathNormalY[m_AIpath.getNormalIndex], transform.localPosition.z);
-                float m_x = Mathf.Sqrt(Mathf.Pow(transform.localPosition.x - m_vTo.x, 2f)) * 50;
-                float m_y = Mathf.Sqrt(Mathf.Pow(transform.localPosition.y - m_vTo.y, 2f)) * 50;
+                float m_x = Mathf.Sqrt(Mathf.Pow(transform.localPosition.x - m_vTo.x, 2f)) * Constant.GAME_MAKE_DIRECTION_SCALE;
+                float m_y = Mathf.Sqrt(Mathf.Pow(transform.localPosition.y - m_vTo.y, 2f)) * Constant.GAME_MAKE_DIRECTION_SCALE;
 
                 // Both axes must be within 0.01 before the next waypoint is taken, unlike the
                 // wander test, which needs only one axis.
@@ -934,8 +934,8 @@ public class AIScript : MonoBehaviour
             {
                 m_vTo = new Vector3(m_AIpath.getPathLoopX[m_AIpath.getLoopIndex],
                     m_AIpath.getPathLoopY[m_AIpath.getLoopIndex], transform.localPosition.z);
-                float m_x = Mathf.Sqrt(Mathf.Pow(transform.localPosition.x - m_vTo.x, 2f)) * 50;
-                float m_y = Mathf.Sqrt(Mathf.Pow(transform.localPosition.y - m_vTo.y, 2f)) * 50;
+                float m_x = Mathf.Sqrt(Mathf.Pow(transform.localPosition.x - m_vTo.x, 2f)) * Constant.GAME_MAKE_DIRECTION_SCALE;
+                float m_y = Mathf.Sqrt(Mathf.Pow(transform.localPosition.y - m_vTo.y, 2f)) * Constant.GAME_MAKE_DIRECTION_SCALE;
 
                 if (Mathf.Round(m_x) != 0 || Mathf.Round(m_y) != 0)
                 {
@@ -1210,8 +1210,8 @@ public class AIScript : MonoBehaviour
                 state = AIState.ATTACK_TANK;
             }
 
-            float m_x = Mathf.Sqrt(Mathf.Pow(transform.position.x - m_vTo.x, 2f)) * 50;
-            float m_y = Mathf.Sqrt(Mathf.Pow(transform.position.y - m_vTo.y, 2f)) * 50;
+            float m_x = Mathf.Sqrt(Mathf.Pow(transform.position.x - m_vTo.x, 2f)) * Constant.GAME_MAKE_DIRECTION_SCALE;
+            float m_y = Mathf.Sqrt(Mathf.Pow(transform.position.y - m_vTo.y, 2f)) * Constant.GAME_MAKE_DIRECTION_SCALE;
 
             if (Mathf.Round(m_x) != 0 && Mathf.Round(m_y) != 0)
             {

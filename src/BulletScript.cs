@@ -47,7 +47,7 @@ public class BulletScript : MonoBehaviour {
 
 			// The angle points from the target back toward the start, so subtracting 90 degrees
 			// turns the sprite to face its direction of travel.
-			float fAngle = Mathf.Atan2 (m_vFrom.y - m_vTo.y, m_vFrom.x - m_vTo.x) * 180 / 3.1415927f;
+			float fAngle = Mathf.Atan2 (m_vFrom.y - m_vTo.y, m_vFrom.x - m_vTo.x) * 180 / Mathf.PI;
 			transform.localRotation = Quaternion.Euler (0, 0, fAngle - 90);
 
 			// Direction is always measured from the spawn point, not the current position, so the

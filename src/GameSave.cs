@@ -234,19 +234,19 @@ public class GameSave
 
         if (!_saveSound)
         {
-            if (m_data.unlockMode()[1])
+            if (m_data.unlockMode()[GameStageLevel.EASY])
             {
                 PlayerPrefs.SetString("EasyMode", "clear");
             }
-            if (m_data.unlockMode()[2])
+            if (m_data.unlockMode()[GameStageLevel.NORMAL])
             {
                 PlayerPrefs.SetString("NormalMode", "clear");
             }
-            if (m_data.unlockMode()[3])
+            if (m_data.unlockMode()[GameStageLevel.HARD])
             {
                 PlayerPrefs.SetString("HardMode", "clear");
             }
-            if (m_data.unlockMode()[4])
+            if (m_data.unlockMode()[GameStageLevel.VERYHARD])
             {
                 PlayerPrefs.SetString("VeryHardMode", "clear");
             }
@@ -271,16 +271,16 @@ public class GameSave
     {
         Debug.Log("Loading with load progress.");
         if (PlayerPrefs.GetString("EasyMode") == "clear") {
-            m_data.unlockMode()[1] = true;
+            m_data.unlockMode()[GameStageLevel.EASY] = true;
         }
         if (PlayerPrefs.GetString("NormalMode") == "clear") {
-            m_data.unlockMode()[2] = true;
+            m_data.unlockMode()[GameStageLevel.NORMAL] = true;
         }
         if (PlayerPrefs.GetString("HardMode") == "clear") {
-            m_data.unlockMode()[3] = true;
+            m_data.unlockMode()[GameStageLevel.HARD] = true;
         }
         if ( PlayerPrefs.GetString("VeryHardMode") == "clear") {
-            m_data.unlockMode()[4] = true;
+            m_data.unlockMode()[GameStageLevel.VERYHARD] = true;
         }
 
         if (PlayerPrefs.GetInt("_BeginSaveSound") == 1)

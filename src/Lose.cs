@@ -35,9 +35,9 @@ public class Lose : MonoBehaviour {
 		// current stage.
 		if (Globals.GetInstance ().GameMode == Globals.GAME_WAR_MODE) {
 						if (Globals.GetInstance ().WarLevel == WarMap.WAR_NORMAL) {
-								GameObject.Find ("Rank").GetComponent<HighScoreObject> ().SetStage = 5;
+								GameObject.Find ("Rank").GetComponent<HighScoreObject> ().SetStage = (int)EnumGameModeTitle.WAR_NORMAL;
 						} else if (Globals.GetInstance ().WarLevel == WarMap.WAR_HARD) {
-								GameObject.Find ("Rank").GetComponent<HighScoreObject> ().SetStage = 6;
+								GameObject.Find ("Rank").GetComponent<HighScoreObject> ().SetStage = (int)EnumGameModeTitle.WAR_HARD;
 						}
 				} else {
 						GameObject.Find ("Rank").GetComponent<HighScoreObject> ().SetStage = GameStageLevel.GetInstance ().currentMode;
@@ -91,10 +91,10 @@ public class Lose : MonoBehaviour {
 
 		if (Globals.GetInstance ().GameMode == Globals.GAME_WAR_MODE) {
 						if (Globals.GetInstance ().WarLevel == WarMap.WAR_NORMAL) {
-								GameSave.Manager ().addRankData (5, m_totalScore, false);
+								GameSave.Manager ().addRankData ((int)EnumGameModeTitle.WAR_NORMAL, m_totalScore, false);
 								GameObject.Find ("Rank").GetComponent<HighScoreObject> ().UpdateText ();
 						} else if (Globals.GetInstance ().WarLevel == WarMap.WAR_HARD) {
-								GameSave.Manager ().addRankData (6, m_totalScore, false);
+								GameSave.Manager ().addRankData ((int)EnumGameModeTitle.WAR_HARD, m_totalScore, false);
 								GameObject.Find ("Rank").GetComponent<HighScoreObject> ().UpdateText ();
 						}
 				}

@@ -60,12 +60,12 @@ public class Result : MonoBehaviour {
 		{
 			if(Globals.GetInstance().WarLevel == WarMap.WAR_NORMAL)
 			{
-				GameObject.Find("Rank").GetComponent<HighScoreObject>().SetStage = 5;
+				GameObject.Find("Rank").GetComponent<HighScoreObject>().SetStage = (int)EnumGameModeTitle.WAR_NORMAL;
 
 			}
 			else if(Globals.GetInstance().WarLevel == WarMap.WAR_HARD)
 			{
-				GameObject.Find("Rank").GetComponent<HighScoreObject>().SetStage = 6;
+				GameObject.Find("Rank").GetComponent<HighScoreObject>().SetStage = (int)EnumGameModeTitle.WAR_HARD;
 			}
 		}
 		
@@ -161,7 +161,7 @@ public class Result : MonoBehaviour {
 				{
 					// get text sprite
 					m_imageTextClear.GetComponent<SpriteRenderer>().sprite = TextUI.GetInstance().getTextSpriteByName("clear_level3");
-					GameSave.Manager().addRankData(5,m_totalScore,true) ;
+					GameSave.Manager().addRankData((int)EnumGameModeTitle.WAR_NORMAL,m_totalScore,true) ;
 					
 					GameObject.Find("Rank").GetComponent<HighScoreObject>().UpdateText();
 				}
@@ -169,7 +169,7 @@ public class Result : MonoBehaviour {
 				{
 					// get text sprite
 					m_imageTextClear.GetComponent<SpriteRenderer>().sprite = TextUI.GetInstance().getTextSpriteByName("clear_level4");
-					GameSave.Manager().addRankData(6,m_totalScore,true) ;
+					GameSave.Manager().addRankData((int)EnumGameModeTitle.WAR_HARD,m_totalScore,true) ;
 					
 					GameObject.Find("Rank").GetComponent<HighScoreObject>().UpdateText();
 				}

@@ -20,9 +20,9 @@ public class SaveData
 		m_warmap					= new int[8, 8];
 		m_explanUnlock				= new bool[14];
 
-		// A new save starts with only modes 0 and 1 unlocked.
-		m_modeUnlock[0]				= true;
-		m_modeUnlock[1]				= true;
+		// A new save starts with only practice and easy unlocked.
+		m_modeUnlock[GameStageLevel.PRACETICE]	= true;
+		m_modeUnlock[GameStageLevel.EASY]		= true;
 		m_stage						= 0;
 		m_mode						= 0;
 		// Starting resource balance for a new game.

@@ -117,7 +117,7 @@ public class TankScript : MonoBehaviour {
 
 		// Integer division: TankRange 20 gives 2, not 2.857, and any TankRange below 7 gives 0,
 		// which shrinks the range circle to nothing and leaves only the half-cell margin.
-		m_tankRange = TankRange / 7;
+		m_tankRange = TankRange / Constant.GAME_MAKE_RANGE_SCALE;
 		// Starts the attack timer just under BulletTime, so the first shot is fired on the first
 		// frame an enemy is in range, without waiting a full interval.
 		m_timeCount = BulletTime - 0.01f;

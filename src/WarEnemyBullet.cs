@@ -45,7 +45,7 @@ public class WarEnemyBullet : MonoBehaviour {
             // Both the angle and the travel direction are measured from the spawn point m_vFrom,
             // so the bullet moves parallel to the line from its firing point to the target, at
             // BulletSpeed * 0.01 per frame.
-            float angle = Mathf.Atan2(m_vFrom.y - m_vTo.y, m_vFrom.x - m_vTo.x) * 180 / 3.1415927f;
+            float angle = Mathf.Atan2(m_vFrom.y - m_vTo.y, m_vFrom.x - m_vTo.x) * 180 / Mathf.PI;
             transform.localRotation = Quaternion.Euler(0, 0, angle - 90);
 
             transform.localPosition -= Vector3.Normalize(m_vFrom - m_vTo) * (BulletSpeed * 0.01f);
