@@ -518,9 +518,9 @@ public class AIScript : MonoBehaviour
     /// <summary>
     /// Spawns a unit under the same parent as this one, at the given local position.
     /// </summary>
-    void cloneUnit(string _path, float posX, float posY)
+    void cloneUnit(string _name, float posX, float posY)
     {
-        GameObject obj = Instantiate(Resources.Load("Object/AI/" + _path)) as GameObject;
+        GameObject obj = Instantiate(Resources.Load("Object/AI/" + _name)) as GameObject;
         obj.transform.parent = this.transform.parent;
         obj.transform.localPosition = new Vector3(posX, posY, obj.transform.localPosition.z);
 
@@ -779,10 +779,10 @@ public class AIScript : MonoBehaviour
 
             // |dx| × 50 rounds to 0 when the unit is within 0.01 of the target. Here, reaching the
             // target on either axis ends the wander.
-            float m_x = Mathf.Sqrt(Mathf.Pow(transform.position.x - m_vTo.x, 2f)) * Constant.GAME_MAKE_DIRECTION_SCALE;
-            float m_y = Mathf.Sqrt(Mathf.Pow(transform.position.y - m_vTo.y, 2f)) * Constant.GAME_MAKE_DIRECTION_SCALE;
+            float distanceX = Mathf.Sqrt(Mathf.Pow(transform.position.x - m_vTo.x, 2f)) * Constant.GAME_MAKE_DIRECTION_SCALE;
+            float distanceY = Mathf.Sqrt(Mathf.Pow(transform.position.y - m_vTo.y, 2f)) * Constant.GAME_MAKE_DIRECTION_SCALE;
 
-            if (Mathf.Round(m_x) != 0 && Mathf.Round(m_y) != 0)
+            if (Mathf.Round(distanceX) != 0 && Mathf.Round(distanceY) != 0)
             {
                 m_vMove = Vector3.Normalize(transform.position - m_vTo);
                 float speed = m_tankSpeed * Constant.GAME_SPEED_VEHICLES_REDUCE;
@@ -913,12 +913,12 @@ public class AIScript : MonoBehaviour
             {
                 m_vTo = new Vector3(m_AIpath.getPathNormalX[m_AIpath.getNormalIndex],
                     m_AIpath.getPathNormalY[m_AIpath.getNormalIndex], transform.localPosition.z);
-                float m_x = Mathf.Sqrt(Mathf.Pow(transform.localPosition.x - m_vTo.x, 2f)) * Constant.GAME_MAKE_DIRECTION_SCALE;
-                float m_y = Mathf.Sqrt(Mathf.Pow(transform.localPosition.y - m_vTo.y, 2f)) * Constant.GAME_MAKE_DIRECTION_SCALE;
+                float distanceX = Mathf.Sqrt(Mathf.Pow(transform.localPosition.x - m_vTo.x, 2f)) * Constant.GAME_MAKE_DIRECTION_SCALE;
+                float distanceY = Mathf.Sqrt(Mathf.Pow(transform.localPosition.y - m_vTo.y, 2f)) * Constant.GAME_MAKE_DIRECTION_SCALE;
 
                 // Both axes must be within 0.01 before the next waypoint is taken, unlike the
                 // wander test, which needs only one axis.
-                if (Mathf.Round(m_x) != 0 || Mathf.Round(m_y) != 0)
+                if (Mathf.Round(distanceX) != 0 || Mathf.Round(distanceY) != 0)
                 {
                     m_vMove = Vector3.Normalize(transform.localPosition - m_vTo);
                     float speed = m_tankSpeed * Constant.GAME_SPEED_VEHICLES_REDUCE;
@@ -934,10 +934,10 @@ public class AIScript : MonoBehaviour
             {
                 m_vTo = new Vector3(m_AIpath.getPathLoopX[m_AIpath.getLoopIndex],
                     m_AIpath.getPathLoopY[m_AIpath.getLoopIndex], transform.localPosition.z);
-                float m_x = Mathf.Sqrt(Mathf.Pow(transform.localPosition.x - m_vTo.x, 2f)) * Constant.GAME_MAKE_DIRECTION_SCALE;
-                float m_y = Mathf.Sqrt(Mathf.Pow(transform.localPosition.y - m_vTo.y, 2f)) * Constant.GAME_MAKE_DIRECTION_SCALE;
+                float distanceX = Mathf.Sqrt(Mathf.Pow(transform.localPosition.x - m_vTo.x, 2f)) * Constant.GAME_MAKE_DIRECTION_SCALE;
+                float distanceY = Mathf.Sqrt(Mathf.Pow(transform.localPosition.y - m_vTo.y, 2f)) * Constant.GAME_MAKE_DIRECTION_SCALE;
 
-                if (Mathf.Round(m_x) != 0 || Mathf.Round(m_y) != 0)
+                if (Mathf.Round(distanceX) != 0 || Mathf.Round(distanceY) != 0)
                 {
                     m_vMove = Vector3.Normalize(transform.localPosition - m_vTo);
                     float speed = m_tankSpeed * Constant.GAME_SPEED_VEHICLES_REDUCE;
@@ -1210,10 +1210,10 @@ public class AIScript : MonoBehaviour
                 state = AIState.ATTACK_TANK;
             }
 
-            float m_x = Mathf.Sqrt(Mathf.Pow(transform.position.x - m_vTo.x, 2f)) * Constant.GAME_MAKE_DIRECTION_SCALE;
-            float m_y = Mathf.Sqrt(Mathf.Pow(transform.position.y - m_vTo.y, 2f)) * Constant.GAME_MAKE_DIRECTION_SCALE;
+            float distanceX = Mathf.Sqrt(Mathf.Pow(transform.position.x - m_vTo.x, 2f)) * Constant.GAME_MAKE_DIRECTION_SCALE;
+            float distanceY = Mathf.Sqrt(Mathf.Pow(transform.position.y - m_vTo.y, 2f)) * Constant.GAME_MAKE_DIRECTION_SCALE;
 
-            if (Mathf.Round(m_x) != 0 && Mathf.Round(m_y) != 0)
+            if (Mathf.Round(distanceX) != 0 && Mathf.Round(distanceY) != 0)
             {
                 m_vMove = Vector3.Normalize(transform.position - m_vTo);
                 // Random wandering uses a fixed step of 0.001 per frame instead of MoveSpeed.

@@ -44,7 +44,7 @@ public class CreateEnemy : MonoBehaviour {
 			string sTypeMarker = "{Type}";
 			string sXMarker = "{X}";
 			string sYMarker = "{Y}";
-			string sPath 	 = "{Path}";
+			string sPathMarker 	 = "{Path}";
 
 			// Each line must hold the markers in order {Type}, {X}, {Y}, {Path}; the value of each
 			// field runs up to the next marker, and the path runs to the end of the line.
@@ -59,27 +59,27 @@ public class CreateEnemy : MonoBehaviour {
 								float posX = System.Convert.ToSingle (item.Substring (index, length), CultureInfo.InvariantCulture);
 								
 								index = item.IndexOf (sYMarker) + sYMarker.Length;
-								length = item.IndexOf (sPath) - (item.IndexOf (sYMarker) + sYMarker.Length);
+								length = item.IndexOf (sPathMarker) - (item.IndexOf (sYMarker) + sYMarker.Length);
 								float posY = System.Convert.ToSingle (item.Substring (index, length), CultureInfo.InvariantCulture);
 								
-								index = item.IndexOf (sPath) + sPath.Length;
-								length = item.Length - (item.IndexOf (sPath) + sPath.Length);
+								index = item.IndexOf (sPathMarker) + sPathMarker.Length;
+								length = item.Length - (item.IndexOf (sPathMarker) + sPathMarker.Length);
 								string _AIpath = item.Substring (index, length);
 								
 								if (Globals.GetInstance ().GameMode == Globals.GAME_ARCADE_MODE) {
 										cloneObject ("Object/AI/" + type, posX, posY, _AIpath);
 								} else if (Globals.GetInstance ().GameMode == Globals.GAME_WAR_MODE) {
-										bool bInd = true;
+										bool bSpawn = true;
 										foreach (string name in nameRes) {
 												if (name == type) {
-														bInd = false;
+														bSpawn = false;
 														// Removing while iterating is only safe because the
 														// loop breaks straight away.
 														nameRes.Remove (name);
 														break;
 												}
 										}
-										if (bInd) {
+										if (bSpawn) {
 												GameObject obj = Instantiate (Resources.Load ("Object/AI/" + type)) as GameObject;
 												obj.name = type;
 												obj.transform.parent = this.transform;

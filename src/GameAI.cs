@@ -30,10 +30,10 @@ public class GameAI {
 	private GameAI() 
 	{
 		Debug.Log("GameAI is created.");
-		TextAsset TextAsset_ = Resources.Load(Constant.AILIST_PATH) as TextAsset;
+		TextAsset textAsset = Resources.Load(Constant.AILIST_PATH) as TextAsset;
 		
 		// Only "\n" splits, so lines ending in "\r\n" keep the "\r".
-		string[] words = TextAsset_.text.Split(m_stringSeparators, StringSplitOptions.None);
+		string[] words = textAsset.text.Split(m_stringSeparators, StringSplitOptions.None);
 		
 		m_practiceMode = new List<string>();
 		m_easyMode = new List<string>();

@@ -31,10 +31,10 @@ public class GameMaps {
 	{
 		Debug.Log("GameMaps is created.");
 
-		TextAsset TextAsset_ = Resources.Load(Constant.MAPLIST_PATH) as TextAsset;
+		TextAsset textAsset = Resources.Load(Constant.MAPLIST_PATH) as TextAsset;
 		
 		// Only "\n" splits, so lines ending in "\r\n" keep the "\r".
-		string[] words = TextAsset_.text.Split(m_stringSeparators, StringSplitOptions.None);
+		string[] words = textAsset.text.Split(m_stringSeparators, StringSplitOptions.None);
 		
 		m_practiceMode = new List<string>();
 		m_easyMode = new List<string>();

@@ -148,7 +148,7 @@ public class GameSave
         // The sort is ascending, so the loop below reads from the end to fill slots highest first.
         // Example: stored {50,30,0} plus 40 sorts to [30,40,50] and writes {50,40,30}.
         _temp.Sort();
-        int countRank = -1;
+        int newRank = -1;
         for (int i = 0; i < _arrayScore.Length; i++)
         {
             if (i < _temp.Count)
@@ -156,28 +156,28 @@ public class GameSave
                 _arrayScore[i] = _temp[_temp.Count - 1 - i];
                 // With equal scores the first match is taken, so the new entry ranks above an
                 // older equal score and the older one moves down.
-                if (_temp[_temp.Count - 1 - i] == _score && countRank == -1)
+                if (_temp[_temp.Count - 1 - i] == _score && newRank == -1)
                 {
-                    countRank = i;
+                    newRank = i;
                 }
             }
         }
 
         // Still -1 means the new score did not make the table, so the dates and flags stay as they
         // were.
-        if (countRank == -1)
+        if (newRank == -1)
         {
             return;
         }
 
         for (int i = 0; i < _arrayScore.Length; ++i)
         {
-            if (i < countRank)
+            if (i < newRank)
             {
                 _arrayDate[i] = _tempdate[i];
                 _arrayclear[i] = _tempclear[i];
             }
-            else if (i > countRank)
+            else if (i > newRank)
             {
                 // Entries below the new rank move down one slot. The old last entry's date and
                 // flag are dropped, as its score was.

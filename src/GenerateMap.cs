@@ -14,9 +14,9 @@ public class GenerateMap
     List<float> m_posX;
     List<float> m_posY;
 
-    public GenerateMap(string _text)
+    public GenerateMap(string _path)
     {
-        TextAsset textAsset = Resources.Load(_text) as TextAsset;
+        TextAsset textAsset = Resources.Load(_path) as TextAsset;
         m_mapsList = new List<string>();
         m_posX = new List<float>();
         m_posY = new List<float>();

@@ -145,7 +145,7 @@ public class Lose : MonoBehaviour {
 										transform.localScale = Vector3.zero;
 										m_confirm.transform.localScale 	= Vector3.zero;
 										m_confirmPopup			= false;
-										disableButton(true);
+										setButtonsEnabled(true);
 										Globals.GetInstance ().GameReset ();
 										Globals.GetInstance ().ClearDataTanks ();
 										m_showLeaderBoard = true;
@@ -158,7 +158,7 @@ public class Lose : MonoBehaviour {
 								else if (p_hit.collider == m_btnNo.collider2D) {
 										m_confirm.transform.localScale 	= Vector3.zero;
 										m_confirmPopup			= false;
-										disableButton(true);
+										setButtonsEnabled(true);
 								}
 				
 								// Clearing the pressed collider means a release needs a fresh
@@ -170,7 +170,7 @@ public class Lose : MonoBehaviour {
 								transform.localScale = Vector3.zero;
 								m_confirm.transform.localScale 	= Vector3.zero;
 								m_confirmPopup			= false;
-								disableButton (true);
+								setButtonsEnabled (true);
 								Globals.GetInstance ().GameReset ();
 								Globals.GetInstance ().ClearDataTanks ();
 								m_showLeaderBoard = true;
@@ -198,9 +198,9 @@ public class Lose : MonoBehaviour {
 	
 	}
 	
-	void disableButton(bool _bool) {
-		m_mainmenu.GetComponent<ButtonUI>().enabled		= _bool;
-		m_restart.GetComponent<ButtonUI>().enabled		= _bool;
+	void setButtonsEnabled(bool _enabled) {
+		m_mainmenu.GetComponent<ButtonUI>().enabled		= _enabled;
+		m_restart.GetComponent<ButtonUI>().enabled		= _enabled;
 	}
 
 	void createTextUI(string _textSpriteName, Transform _parent, Vector3 _positon) {

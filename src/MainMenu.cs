@@ -15,7 +15,7 @@ public class MainMenu : MonoBehaviour
 
     private bool m_showTextLock = false;
     private float m_timeTextLock = 0.0f;
-    private bool m_lockWarmode = false;
+    private bool m_warmodeUnlocked = false;
 
     // Use this for initialization
     void Start()
@@ -62,8 +62,7 @@ public class MainMenu : MonoBehaviour
             m_timeTextLock = -1.0f;
         }
 
-        // Despite its name, true here means battle mode is available.
-        m_lockWarmode = GameStageLevel.GetInstance().getGameStageLevelUnlock()[GameStageLevel.VERYHARD];
+        m_warmodeUnlocked = GameStageLevel.GetInstance().getGameStageLevelUnlock()[GameStageLevel.VERYHARD];
     }
 
     void Update( )
@@ -94,7 +93,7 @@ public class MainMenu : MonoBehaviour
         }
 
         // Battle mode opens on a press and release over its button, only while no notice is showing.
-        if (l_data.ended && !m_showTextLock && m_colliderHit == m_btnWarmode.collider2D && hit.collider == m_btnWarmode.collider2D && m_lockWarmode)
+        if (l_data.ended && !m_showTextLock && m_colliderHit == m_btnWarmode.collider2D && hit.collider == m_btnWarmode.collider2D && m_warmodeUnlocked)
         {
             // Load Stage Scene
             Application.LoadLevel("WarNew");
@@ -114,7 +113,7 @@ public class MainMenu : MonoBehaviour
             }
 
             // Touching the locked battle button restarts the notice with the locked text.
-            if (hit.collider == m_btnWarmode.collider2D && !m_lockWarmode)
+            if (hit.collider == m_btnWarmode.collider2D && !m_warmodeUnlocked)
             {
                 m_showTextLock = true;
                 m_timeTextLock = 0.0f;

@@ -97,7 +97,7 @@ public class MainScript : MonoBehaviour
 		float lastPosY = Constant.START_CREATE_CURRENT_TANKS;
 		float sign = -1;
 		int numOfTank = 1;
-		int z = 0;
+		int tankIndex = 0;
 		// Places saved tanks in rows of eight, alternating left and right of centre. Odd-numbered
 		// tanks step outward by CURRENT_TANKS_GAP_X and go left; even ones mirror the previous
 		// slot on the right, so pairs share a distance from the centre.
@@ -111,7 +111,7 @@ public class MainScript : MonoBehaviour
 			// The prefab is loaded by the saved tank name, so each TankName must match a prefab
 			// under Resources/Object/Tanks or Instantiate receives null.
 			GameObject cloneObject = Instantiate (Resources.Load ("Object/Tanks/" + gtd.TankName)) as GameObject;
-			cloneObject.name = "uTank" + z;
+			cloneObject.name = "uTank" + tankIndex;
 			cloneObject.transform.parent = GameObject.Find ("BattleArea/Tanks").transform;
 			cloneObject.transform.localPosition = new Vector3 ((lastPosX + 0.16f) * sign, lastPosY + 0.05f, cloneObject.transform.localPosition.z);
 			cloneObject.GetComponent<TankScript> ().TankName = gtd.TankName;
@@ -129,7 +129,7 @@ public class MainScript : MonoBehaviour
 			cloneObject.GetComponent<TankScript> ().TankPower = gtd.TankPower;
 			cloneObject.GetComponent<TankScript> ().TankRange = gtd.TankRange;
 			numOfTank++;
-			z++;
+			tankIndex++;
 			// After eight tanks numOfTank returns to 1 and a new row starts one
 			// CURRENT_TANKS_GAP_Y further along, with the horizontal offset reset to zero.
 			if (numOfTank == 9) {
@@ -318,15 +318,15 @@ public class MainScript : MonoBehaviour
 			//Instantiate New Tank
 			if(Globals.GetInstance().onState == GameState.PAUSE_BUILD_TANK)
 			{
-				bool onTankInstantiated = false;
+				bool onShopButton = false;
 				foreach(Transform button in  m_shop.transform ){
 					if(hit.collider == button.collider2D){
-						onTankInstantiated = true;
+						onShopButton = true;
 						break;
 					}
 				}
 
-				if(!onTankInstantiated){
+				if(!onShopButton){
 					if(hit.collider == m_shop.collider2D)
 					{
 						m_shop.transform.localScale = Vector3.one; 

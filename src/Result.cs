@@ -302,7 +302,7 @@ public class Result : MonoBehaviour {
 					m_confirm.transform.localScale 	= Vector3.zero;
 					m_confirmPopup 					= false;
 					
-					this.disableButton(true);
+					this.setButtonsEnabled(true);
 					Application.LoadLevel(m_loadlevel);
 					
 					Globals.GetInstance().GameReset();
@@ -313,7 +313,7 @@ public class Result : MonoBehaviour {
 					m_confirm.transform.localScale 	= Vector3.zero;
 					m_confirmPopup 					= false;
 					
-					this.disableButton(true);
+					this.setButtonsEnabled(true);
 				}
 				// Cleared after every release on the plate, so a press must both start and end on
 				// a button to trigger it.
@@ -406,11 +406,11 @@ public class Result : MonoBehaviour {
 	/// <summary>
 	/// The argument is written to all three buttons; both callers pass true.
 	/// </summary>
-	private void disableButton(bool _bool){
+	private void setButtonsEnabled(bool _enabled){
 		
-		m_mainmenu.GetComponent<ButtonUI>().enabled = _bool;
-		m_save.GetComponent<ButtonUI>().enabled 	= _bool;
-		m_nextstage.GetComponent<ButtonUI>().enabled= _bool;
+		m_mainmenu.GetComponent<ButtonUI>().enabled = _enabled;
+		m_save.GetComponent<ButtonUI>().enabled 	= _enabled;
+		m_nextstage.GetComponent<ButtonUI>().enabled= _enabled;
 		
 	}
 	

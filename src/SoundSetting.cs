@@ -13,7 +13,7 @@ public class SoundSetting : MonoBehaviour {
 	private GameObject m_btnBack;
 	
 	private Collider2D m_collider2D;
-	private Sprite getOldSprite;
+	private Sprite m_oldWindowSprite;
 
 	// Use this for initialization
 	void Start () 
@@ -31,7 +31,7 @@ public class SoundSetting : MonoBehaviour {
 
 		// Both windows are restored to this one sprite on release, so both are assumed to start
 		// with the same sprite.
-		getOldSprite = m_SoundBGMValue.transform.FindChild ("ui_window").GetComponent<SpriteRenderer> ().sprite;
+		m_oldWindowSprite = m_SoundBGMValue.transform.FindChild ("ui_window").GetComponent<SpriteRenderer> ().sprite;
 		
 		createTextUI ("bgm_up", m_SoundBGMValue.transform.FindChild ("ui_window").transform, Vector3.zero);
 		createTextUI ("sfx_up", m_SoundEFXValue.transform.FindChild ("ui_window").transform, Vector3.zero);
@@ -82,8 +82,8 @@ public class SoundSetting : MonoBehaviour {
 		{
 			// Deselection happens on every release, even when the finger ends off both sliders.
 			m_collider2D = null;
-			m_SoundBGMValue.transform.FindChild("ui_window").GetComponent<SpriteRenderer>().sprite = getOldSprite;
-			m_SoundEFXValue.transform.FindChild("ui_window").GetComponent<SpriteRenderer>().sprite = getOldSprite;
+			m_SoundBGMValue.transform.FindChild("ui_window").GetComponent<SpriteRenderer>().sprite = m_oldWindowSprite;
+			m_SoundEFXValue.transform.FindChild("ui_window").GetComponent<SpriteRenderer>().sprite = m_oldWindowSprite;
 			if(hit.collider == m_btnBack.collider2D)
 			{
 				// Only the back button saves; values set while dragging are already in the save

@@ -692,8 +692,8 @@ public class TankScript : MonoBehaviour {
 								// 3 (14) maps to 13. If every slot the draws can reach is already
 								// unlocked while another slot in 4 to 13 is still locked, this
 								// loop does not end.
-								int powerSequences = (pos == 3) ? 2 : 4;
-								for (int i = 1; i < powerSequences; i++){
+								int rowLimit = (pos == 3) ? 2 : 4;
+								for (int i = 1; i < rowLimit; i++){
 									int _objectPosition = i * 4 + pos;							// position tank clasify.
 									
 									if(_objectPosition  > 10){
@@ -743,16 +743,16 @@ public class TankScript : MonoBehaviour {
 			float distance = 0f;
 			// Defaults to this unit's own transform. With the loop running only when children
 			// exist, it is always replaced before use.
-			Transform minValue = transform;
-			foreach(Transform resourceItems in m_resourceItems.transform){
-				float _distance = Mathf.Sqrt(Mathf.Pow(transform.localPosition.x - resourceItems.localPosition.x,2) + Mathf.Pow(transform.localPosition.y - resourceItems.localPosition.y,2));
+			Transform nearestItem = transform;
+			foreach(Transform resourceItem in m_resourceItems.transform){
+				float _distance = Mathf.Sqrt(Mathf.Pow(transform.localPosition.x - resourceItem.localPosition.x,2) + Mathf.Pow(transform.localPosition.y - resourceItem.localPosition.y,2));
 				if(distance == 0){
 					distance = _distance;
-					minValue = resourceItems;
+					nearestItem = resourceItem;
 				}else{
 					if(_distance < distance){
 						distance = _distance;
-						minValue = resourceItems;
+						nearestItem = resourceItem;
 					}
 				}
 			}
@@ -761,8 +761,8 @@ public class TankScript : MonoBehaviour {
 			// stays where it is.
 			if(distance < Constant.GAME_MAXUNIT_FINDRESOURCES_RANGE)
 			{
-				m_focusPoint.transform.position = minValue.transform.position;
-				m_resourceFocusName = minValue.gameObject.name;
+				m_focusPoint.transform.position = nearestItem.transform.position;
+				m_resourceFocusName = nearestItem.gameObject.name;
 				m_vTo = new Vector3(m_focusPoint.transform.position.x,m_focusPoint.transform.position.y, transform.position.z);
 				m_vFrom = transform.position;
 				float distanceX =  Mathf.Sqrt(Mathf.Pow(m_vFrom.x-m_vTo.x,2))*Constant.GAME_MAKE_DIRECTION_SCALE;
@@ -1033,7 +1033,7 @@ public class TankScript : MonoBehaviour {
 			if(m_countDirectRandom == 0){
 				m_countDirectRandom = Random.Range(1,3);
 			}
-			int position = -1;
+			int directionSign = -1;
 			
 			m_checkDistanceRandom = true;
 			
@@ -1041,7 +1041,7 @@ public class TankScript : MonoBehaviour {
 			// A roll of 0 to 4 keeps the direction positive, and 5 to 9 makes it negative, a 50/50
 			// chance.
 			if(randomDirection < 5){
-				position = 1;
+				directionSign = 1;
 			}
 			m_countDirectRandom++;
 			if(m_countDirectRandom % 2 == 0){
@@ -1052,12 +1052,12 @@ public class TankScript : MonoBehaviour {
 
 				// If the step would leave the screen, its sign is flipped. The length is not
 				// checked again after the flip.
-				if(position == -1){
-					if(transform.position.x + m_randomDistanceX*position < BackgroundUI.getScreenUpLeft.x){
-						position = 1;
+				if(directionSign == -1){
+					if(transform.position.x + m_randomDistanceX*directionSign < BackgroundUI.getScreenUpLeft.x){
+						directionSign = 1;
 					}
-				}else if(transform.position.x + m_randomDistanceX*position > BackgroundUI.getScreenDownRight.x){
-					position = -1;
+				}else if(transform.position.x + m_randomDistanceX*directionSign > BackgroundUI.getScreenDownRight.x){
+					directionSign = -1;
 				}
 				
 				
@@ -1066,16 +1066,16 @@ public class TankScript : MonoBehaviour {
 				m_randomDistanceY = Random.Range(0.5f,BackgroundUI.getScreenUpLeft.y - Constant.BATTLEAREA_GRID_AREA); 
 				
 				
-				if(position == -1){
-					if(transform.position.y + m_randomDistanceY*position < BackgroundUI.getScreenDownRight.y){
-						position = 1;
+				if(directionSign == -1){
+					if(transform.position.y + m_randomDistanceY*directionSign < BackgroundUI.getScreenDownRight.y){
+						directionSign = 1;
 					}
-				}else if(transform.position.y + m_randomDistanceY*position > BackgroundUI.getScreenUpLeft.y){
-					position = -1;
+				}else if(transform.position.y + m_randomDistanceY*directionSign > BackgroundUI.getScreenUpLeft.y){
+					directionSign = -1;
 				}
 			}
 			
-			m_vTo = new Vector3(transform.position.x + m_randomDistanceX*position,transform.position.y + m_randomDistanceY*position, transform.position.z);
+			m_vTo = new Vector3(transform.position.x + m_randomDistanceX*directionSign,transform.position.y + m_randomDistanceY*directionSign, transform.position.z);
 			m_vFrom = transform.position;
 			float distanceX =  Mathf.Sqrt(Mathf.Pow(m_vFrom.x-m_vTo.x,2))*Constant.GAME_MAKE_DIRECTION_SCALE;
 			float distanceY =  Mathf.Sqrt(Mathf.Pow(m_vFrom.y-m_vTo.y,2))*Constant.GAME_MAKE_DIRECTION_SCALE;	// make equal block for enter position direction of tank.
@@ -1194,22 +1194,22 @@ public class TankScript : MonoBehaviour {
 			
 		}
 		// find enemy hp lowest.
-		foreach(Transform enemyList in enemiesInRange){
-			distanceEnemyToThisUnit = Mathf.Sqrt(Mathf.Pow(transform.localPosition.x - enemyList.localPosition.x,2) + Mathf.Pow(transform.localPosition.y - enemyList.localPosition.y,2));
-			hitPoint = enemyList.GetComponent<AIScript>().HitPoint;
+		foreach(Transform enemy in enemiesInRange){
+			distanceEnemyToThisUnit = Mathf.Sqrt(Mathf.Pow(transform.localPosition.x - enemy.localPosition.x,2) + Mathf.Pow(transform.localPosition.y - enemy.localPosition.y,2));
+			hitPoint = enemy.GetComponent<AIScript>().HitPoint;
 			if(distanceEnemyToThisUnit < _range){		// find enemy in range this unit.
 				// An enemy with 0 HP resets the first-pick slot. A later enemy is chosen if its HP
 				// is lower, or equal and it is closer.
 				if(enemyHitPoint == 0){
 					enemyHitPoint = hitPoint;
-					m_enemy = enemyList;
+					m_enemy = enemy;
 					_distance = distanceEnemyToThisUnit;
 				}else{
 					if(hitPoint <= enemyHitPoint){
 						if(hitPoint < enemyHitPoint || distanceEnemyToThisUnit < _distance){
 							_distance = distanceEnemyToThisUnit;
 							enemyHitPoint = hitPoint;
-							m_enemy = enemyList;
+							m_enemy = enemy;
 						}
 					}
 				}
@@ -1265,20 +1265,19 @@ public class TankScript : MonoBehaviour {
 		Transform arrTanks = m_tanks.transform;
 		int maxHitPoint = 0;
 		int hitPoint = 0;
-		List<Transform> enemiesInRange = new List<Transform>();
+		List<Transform> damagedAllies = new List<Transform>();
 		foreach(Transform obj in arrTanks){
-			// Skips itself by name. The allies are collected in the list still named
-			// enemiesInRange.
+			// Skips itself by name.
 			if(obj.gameObject.name != gameObject.name){
 				maxHitPoint = obj.GetComponent<TankScript>().getMaxHitpoint;
 				hitPoint = obj.GetComponent<TankScript>().TankHitPoint;
 				if(hitPoint < maxHitPoint){
-					enemiesInRange.Add(obj);
+					damagedAllies.Add(obj);
 				}
 			}
 		}
 		
-		foreach(Transform obj in enemiesInRange){
+		foreach(Transform obj in damagedAllies){
 			float _distance1 = Mathf.Sqrt(Mathf.Pow(transform.localPosition.x - obj.localPosition.x,2) + Mathf.Pow(transform.localPosition.y - obj.localPosition.y,2));
 			if(_distance == 0){
 				_distance = _distance1;
@@ -1294,7 +1293,7 @@ public class TankScript : MonoBehaviour {
 		
 		// Repair units do not gather resources or wander in this method. Once an order ends they
 		// only return to IDLE.
-		if(_distance < _range && enemiesInRange.Count != 0){			// attack if enemy in range of blocks
+		if(_distance < _range && damagedAllies.Count != 0){			// attack if enemy in range of blocks
 			m_tankAttack = true;
 			m_timeCount += Constant.TIME_OF_PERFRAME;
 			if(m_timeCount >= BulletTime){
@@ -1302,7 +1301,7 @@ public class TankScript : MonoBehaviour {
 				m_rotateBack = 0f;
 				tankAttack();
 			}
-		}else if(_distance < _range + Constant.GAME_MAKE_TANK_RANGE_FIND && enemiesInRange.Count != 0 && m_tankState == TankState.IDLE){	// move to found enemy attack.
+		}else if(_distance < _range + Constant.GAME_MAKE_TANK_RANGE_FIND && damagedAllies.Count != 0 && m_tankState == TankState.IDLE){	// move to found enemy attack.
 			m_vTo = new Vector3(m_enemy.position.x,m_enemy.position.y, _position.z);
 			m_vFrom = _position;
 			float distanceX =  Mathf.Sqrt(Mathf.Pow(m_vFrom.x-m_vTo.x,2))*Constant.GAME_MAKE_DIRECTION_SCALE;

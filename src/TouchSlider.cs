@@ -58,18 +58,18 @@ public class TouchSlider : MonoBehaviour {
 	// Update is called once per frame
 	void Update () 
     {
-        InputUIData getData = InputUI.GetData();
+        InputUIData data = InputUI.GetData();
 
-        if (getData.touched == true)
+        if (data.touched == true)
         {
             // A new touch records the strip and finger start points and cancels any snap in
             // progress.
             m_currentX = transform.localPosition.x;
-            m_posXStartSlide = getData.point.x;
+            m_posXStartSlide = data.point.x;
             m_startDrag = true;
             m_slideMoving = false;
         }
-        if (getData.moved == true && m_startDrag == true)
+        if (data.moved == true && m_startDrag == true)
         {
             if (transform.localPosition.x <= 0)
             {
@@ -77,7 +77,7 @@ public class TouchSlider : MonoBehaviour {
                 {
                     // The strip follows the world-space distance dragged since the touch began,
                     // scaled by Speed.
-                    m_posXSlide = m_posXStartSlide - getData.point.x;
+                    m_posXSlide = m_posXStartSlide - data.point.x;
                     transform.localPosition = new Vector3(m_currentX - (m_posXSlide * Speed), transform.localPosition.y, transform.localPosition.z);
                 }
             }
@@ -93,7 +93,7 @@ public class TouchSlider : MonoBehaviour {
                 transform.localPosition = new Vector3(-m_getMax, transform.localPosition.y, transform.localPosition.z);
             }
         }
-        if(getData.ended == true)
+        if(data.ended == true)
         {
             m_startDrag = false;
             countPage();
@@ -108,8 +108,8 @@ public class TouchSlider : MonoBehaviour {
                 // near the target; from 10 away the step is 1.02. Once it passes the target, it
                 // snaps exactly onto the page position. Steps are counted per frame, not per
                 // second.
-                float currentTimeLerp = Mathf.Abs(transform.localPosition.x - m_moveToPosX) / 10;
-                transform.localPosition = new Vector3(transform.localPosition.x + (0.02f + currentTimeLerp), transform.localPosition.y, transform.localPosition.z);
+                float step = Mathf.Abs(transform.localPosition.x - m_moveToPosX) / 10;
+                transform.localPosition = new Vector3(transform.localPosition.x + (0.02f + step), transform.localPosition.y, transform.localPosition.z);
                 if (transform.localPosition.x > m_moveToPosX)
                 {
                     m_slideMoving = false;
@@ -118,8 +118,8 @@ public class TouchSlider : MonoBehaviour {
             }
             else if (m_currentPosX > m_moveToPosX)
             {
-                float currentTimeLerp = Mathf.Abs(transform.localPosition.x - m_moveToPosX) / 10;
-                transform.localPosition = new Vector3(transform.localPosition.x - (0.02f + currentTimeLerp), transform.localPosition.y, transform.localPosition.z);
+                float step = Mathf.Abs(transform.localPosition.x - m_moveToPosX) / 10;
+                transform.localPosition = new Vector3(transform.localPosition.x - (0.02f + step), transform.localPosition.y, transform.localPosition.z);
                 if (transform.localPosition.x < m_moveToPosX)
                 {
                     m_slideMoving = false;

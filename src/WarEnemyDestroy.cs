@@ -28,13 +28,13 @@ public class WarEnemyDestroy {
         string startTag = "{Path}";
         string endTag = "{Destroy}";
         int startIndex = _data.IndexOf(startTag) + startTag.Length;
-        int endIndex = _data.IndexOf(endTag) - (_data.IndexOf(startTag) + startTag.Length);
+        int length = _data.IndexOf(endTag) - (_data.IndexOf(startTag) + startTag.Length);
         // The text between {Path} and {Destroy} is cut out, but only the text after {Destroy} is
         // returned.
-        string path = _data.Substring(startIndex, endIndex);
+        string path = _data.Substring(startIndex, length);
         startIndex = _data.IndexOf(endTag) + endTag.Length;
-        endIndex = _data.Length - (_data.IndexOf(endTag) + endTag.Length);
-        string destroy = _data.Substring(startIndex, endIndex);
+        length = _data.Length - (_data.IndexOf(endTag) + endTag.Length);
+        string destroy = _data.Substring(startIndex, length);
         // Splitting keeps empty entries, so "{Path}p{Destroy}a,b," yields a, b and an empty
         // string. Without {Destroy}, the computed length goes negative and Substring throws.
         string[] temp = destroy.Split(m_stringSeparators, System.StringSplitOptions.None);

@@ -95,19 +95,19 @@ public class WarMode : MonoBehaviour
             for (int j = 0; j < GRID_AREA_SQUARE; ++j)
             {
                 //guide grid
-                GameObject q = new GameObject(i + "x" + j);
-                q.transform.parent = GameObject.Find("BattleArea/Grid_guide").transform;
-                q.transform.localPosition = setPositionToGrid(i, j);
-                q.AddComponent("SpriteRenderer");
-                q.GetComponent<SpriteRenderer>().sortingLayerName = "Guide";
-                q.GetComponent<SpriteRenderer>().sprite = SpriteGridGuide;
-                q.GetComponent<SpriteRenderer>().color = TANK_GRID_GUIDE_COLOR;
+                GameObject gridGuide = new GameObject(i + "x" + j);
+                gridGuide.transform.parent = GameObject.Find("BattleArea/Grid_guide").transform;
+                gridGuide.transform.localPosition = setPositionToGrid(i, j);
+                gridGuide.AddComponent("SpriteRenderer");
+                gridGuide.GetComponent<SpriteRenderer>().sortingLayerName = "Guide";
+                gridGuide.GetComponent<SpriteRenderer>().sprite = SpriteGridGuide;
+                gridGuide.GetComponent<SpriteRenderer>().color = TANK_GRID_GUIDE_COLOR;
 
                 // Scale zero hides the cell; updateAllEnableGrid shows it by setting the scale to
                 // one.
-                q.transform.localScale = Vector3.zero;
+                gridGuide.transform.localScale = Vector3.zero;
 
-                m_gridList.Add(q);
+                m_gridList.Add(gridGuide);
 
                 if (m_maps.getMapList()[i, j] == WarMap.IS_BASE)
                 {
@@ -397,18 +397,18 @@ public class WarMode : MonoBehaviour
         {
             foreach (Transform tank in GameObject.Find("BattleArea/Units").transform)
             {
-                float count = tank.GetComponent<SpriteRenderer>().color.a;
-                if (count < 1 && count != 1)
+                float alpha = tank.GetComponent<SpriteRenderer>().color.a;
+                if (alpha < 1 && alpha != 1)
                 {
-                    count += 0.25f;
+                    alpha += 0.25f;
 
 
-                    if (count > 1)
+                    if (alpha > 1)
                     {
-                        count = 1;
+                        alpha = 1;
                     }
 
-                    tank.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, count);
+                    tank.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, alpha);
                 }
             }
         }
@@ -511,10 +511,10 @@ public class WarMode : MonoBehaviour
 
             // Manhattan distance to the nearest base; only a distance of exactly 1 counts as
             // adjacent and leads to an attack.
-            int near_unit = Mathf.Abs(enemy_x - (int)m_maps.findNearestBase(enemy_x, enemy_y).x) +
+            int distanceToBase = Mathf.Abs(enemy_x - (int)m_maps.findNearestBase(enemy_x, enemy_y).x) +
                             Mathf.Abs(enemy_y - (int)m_maps.findNearestBase(enemy_x, enemy_y).y);
 
-            if (near_unit != MAX_NORMAL_RANG)
+            if (distanceToBase != MAX_NORMAL_RANG)
             {
                 updateAllEnableGrid(enemy_x, enemy_y, TYPE_NORMAL);
                 m_enemyAttack = false;

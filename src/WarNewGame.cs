@@ -82,20 +82,20 @@ public class WarNewGame : MonoBehaviour {
 	/// The map must be created before any saved state is copied into it, since every later step
 	/// writes into that map.
 	/// </summary>
-	private void loadSaveMode(int _index, int _resources)
+	private void loadSaveMode(int _warLevel, int _resources)
 	{
 		Globals.GetInstance().clearScore();
 		
-		Globals.GetInstance().WarLevel = _index;
+		Globals.GetInstance().WarLevel = _warLevel;
 		Globals.GetInstance ().SetResources = _resources;
 		Globals.GetInstance ().getResourceScore = GameSave.Manager ().wardata.scoreResources;
 		Globals.GetInstance ().getEnemyScore = GameSave.Manager ().wardata.scoreEnemies;
 		
 		WarManager.manager().CreateWarMap();
 		WarManager.manager().GameWapMap().countAddEnemy = GameSave.Manager ().wardata.countWarAddEnemy;
-		foreach (string getTextCR in GameSave.Manager().wardata.basesAndCitiesRuin)
+		foreach (string ruin in GameSave.Manager().wardata.basesAndCitiesRuin)
 		{
-			WarManager.manager().GameWapMap().BasesAndCitiesRuin().Add(getTextCR);
+			WarManager.manager().GameWapMap().BasesAndCitiesRuin().Add(ruin);
 		}
 		
 		// Copies the fixed 8 by 8 grid; bases and cities also get HP restored under an "i" + "x" +
