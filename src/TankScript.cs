@@ -250,7 +250,7 @@ public class TankScript : MonoBehaviour {
 						}
 					}
 				}
-				if(TankSelect && touchObject.collider == transform.FindChild("touch_redius").gameObject.collider2D){		// check select position of object point3.2.6
+				if(TankSelect && touchObject.collider == transform.FindChild("touch_redius").gameObject.collider2D){		// check select position of object
 					
 					m_lineRenderer.SetPosition(0, new Vector3(0,0,-0.05f));
             		m_lineRenderer.SetPosition(1, new Vector3(0,0,-0.05f));

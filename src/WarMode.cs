@@ -398,7 +398,7 @@ public class WarMode : MonoBehaviour
             foreach (Transform tank in GameObject.Find("BattleArea/Units").transform)
             {
                 float alpha = tank.GetComponent<SpriteRenderer>().color.a;
-                if (alpha < 1 && alpha != 1)
+                if (alpha < 1)
                 {
                     alpha += 0.25f;
 

@@ -51,27 +51,21 @@ public class WarNewGame : MonoBehaviour {
 
 		if (data.ended) 
 		{
-							
-			if (data.ended)
+			// The load runs only when the touch starts and ends on the same collider, so a
+			// press dragged off the button does nothing.
+			if(m_colliderHit != null && m_colliderHit == hit.collider)
 			{
-				// The load runs only when the touch starts and ends on the same collider, so a
-				// press dragged off the button does nothing.
-				if(m_colliderHit != null && m_colliderHit == hit.collider)
+				// Click Load war manual game
+				if(hit.collider == m_loadButton.collider2D && !m_loadButton.GetComponent<ButtonUI>().LockButton)
 				{
-					// Click Load war manual game
-					if(hit.collider == m_loadButton.collider2D && !m_loadButton.GetComponent<ButtonUI>().LockButton)
-					{
-						// Data managment
-						WarManager.manager().reset();
-						GameSave.Manager().warManualLoad();
-						Globals.GetInstance().SortDataTankFromManualLoading();
-						// The saved mode is used as the war level and the saved resources are
-						// restored with it.
-						loadSaveMode(GameSave.Manager().wardata.atMode, GameSave.Manager().wardata.resourcesBalance);
-					}
+					// Data managment
+					WarManager.manager().reset();
+					GameSave.Manager().warManualLoad();
+					Globals.GetInstance().SortDataTankFromManualLoading();
+					// The saved mode is used as the war level and the saved resources are
+					// restored with it.
+					loadSaveMode(GameSave.Manager().wardata.atMode, GameSave.Manager().wardata.resourcesBalance);
 				}
-							
-				m_colliderHit = null;
 			}
 			
 			m_colliderHit = null;
