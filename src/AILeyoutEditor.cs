@@ -38,7 +38,7 @@ public class AILeyoutEditor : MonoBehaviour
 				File.WriteAllText(FILE_SAVE_LOCATION + FILE_NAME + ".txt", m_data);				
 			}
 			// With no child objects, no file is written and the parse logs nothing.
-			CloneAIFromTextFile(m_data);
+			LogAIFromTextFile(m_data);
 		}
 	}
 
@@ -46,7 +46,7 @@ public class AILeyoutEditor : MonoBehaviour
 	/// Parse enemy layout text and log each entry.
 	/// </summary>
 	/// <param name="_text">Text.</param>
-	private void CloneAIFromTextFile(string _text)
+	private void LogAIFromTextFile(string _text)
 	{
 		string[] eachText = _text.Split(m_stringSeparators, System.StringSplitOptions.None);
 		string tag_type = "{Type}";
