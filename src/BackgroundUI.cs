@@ -15,7 +15,7 @@ public class BackgroundUI : MonoBehaviour
 	void Awake()
 	{
 		// Ratio
-		transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
+		transform.localScale = Vector3.one;
 		
 		// Screen
 		screenObject = GameObject.Find("BattleArea/_screenDownRight");
